@@ -42,9 +42,8 @@ namespace TrnsysParser.Statements
                 // parse fail.
                 double value = double.Parse(tokens[1], Converter.NumberFormatDev);
 
-                // The key is untrimmed text before '=', so it may keep trailing spaces. A
-                // duplicate name throws.
-                Constants.Add(tokens[0], value);
+                // The key is the trimmed text before '='. A duplicate name throws.
+                Constants.Add(tokens[0].Trim(), value);
             }
         }
     }

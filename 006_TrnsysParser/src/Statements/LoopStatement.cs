@@ -11,7 +11,7 @@ namespace TrnsysParser.Statements
 
             var tokens = SplitBySep(text.NextLine());
             NumberOfUnits = ParseInt(tokens[1]);
-            NumberOfTimes = ParseInt(tokens[2]);
+            NumberOfTimes = ParseInt(tokens[3]);
 
             // The unit numbers are on the following line. Parsing stops at the first token
             // starting with '!'.
