@@ -33,7 +33,7 @@ namespace UserInterface.ViewModel
                                      {
                                          // After close, view and Data are null, so a later Parse
                                          // would throw a NullReferenceException.
-                                         view.State = PanelViewState.Close;
+                                         view.State = PanelViewState.Closed;
                                          view = null;
                                          Data = null;
                                      });
