@@ -42,14 +42,7 @@ namespace BaseModel.Handler
 				var solarSF = 0D;
 				foreach(var row in table.Rows.Cast<DataRow>()) {
 					var solarday = (double)row[TableHelper.SolarDayColumnName];
-					if(solarday == lastday) {
-						solarDNI += (double)row[TableHelper.DniColumnName];
-						// Only positive net power is summed, so negative values never reduce the
-						// daily total.
-						if((double)row[TableHelper.PNetColumnName] > 0)
-							solarPNET += (double)row[TableHelper.PNetColumnName];
-						solarSF += (double)row[TableHelper.SfDumpedColumnName];
-					} else {
+					if(solarday != lastday) {
 						var newrow = dt.NewRow();
 						newrow[TableHelper.SolarDayColumnName] = lastday;
 						newrow[TableHelper.DniColumnName] = Math.Round(solarDNI / 14400,4);
@@ -63,6 +56,13 @@ namespace BaseModel.Handler
 						solarSF = 0;
 						lastday = solarday;
 					}
+					// The row counts for its own solar day, the first row of a new day included.
+					solarDNI += (double)row[TableHelper.DniColumnName];
+					// Only positive net power is summed, so negative values never reduce the
+					// daily total.
+					if((double)row[TableHelper.PNetColumnName] > 0)
+						solarPNET += (double)row[TableHelper.PNetColumnName];
+					solarSF += (double)row[TableHelper.SfDumpedColumnName];
 				}
 			}
 			return dt;
