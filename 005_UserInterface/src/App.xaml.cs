@@ -5,9 +5,6 @@ using System.Security;
 using System.Windows;
 using System.Windows.Controls;
 using DrasaVan.Application;
-using DrasaVan.Controls.Messenger;
-using DrasaVan.Controls.Messenger.Support;
-using DrasaVan.Controls.Messenger.Support.Templates.Renderers;
 
 namespace UserInterface
 {

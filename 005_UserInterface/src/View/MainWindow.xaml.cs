@@ -5,14 +5,11 @@ using System.Windows;
 using System.Windows.Input;
 using RentaRa.View;
 using DrasaVan.Application;
-using DrasaVan.Controls.Messenger;
 using DrasaVanUI.CodeBehind;
-using UserInterface.Properties;
 using UserInterface.View.ProjectExplorer;
 using UserInterface.ViewModel;
-using DrasaVan.Controls.Messenger.Support;
 using System.Diagnostics;
-using Microsoft.Windows.Controls.Ribbon;
+using System.Windows.Controls.Ribbon;
 
 namespace UserInterface.View
 {

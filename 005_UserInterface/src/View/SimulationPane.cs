@@ -2,13 +2,11 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using RentaRa.Structures;
-using DrasaVan.Bindings;
 using DrasaVan.Commands;
 using UserInterface.Structures;
 using UserInterface.ViewModel;
 using RentaRa.View.Pane;
 using System.Windows.Threading;
-using BaseModel.DbObjects;
 using Microsoft.Win32;
 using DrasaVanUI.BitmapFrame;
 

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using RentaRa.View.Pane;
-using DrasaVan.Exceptions;
 using RalteTra.CSV;
 using BaseModel.Document;
 using UserInterface.ViewModel;

@@ -9,7 +9,6 @@ using System.Windows.Shell;
 using RentaRa.View.Pane;
 using DrasaVan;
 using DrasaVan.Application;
-using DrasaVanUI.Properties;
 using DrasaVanUI.View;
 using DrasaVanUI.ViewModel;
 using ApplicationResources.Properties;

@@ -6,7 +6,6 @@ using DrasaVan.Commands;
 using DrasaVanUI.ViewModel;
 using RalteTra.CSV;
 using BaseModel.Document;
-using UserInterface.Properties;
 using UserInterface.View;
 using System.Windows.Controls;
 
