@@ -1,4 +1,5 @@
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.ComponentModel;
 using System.Security;
 using System.Windows;
@@ -87,6 +88,14 @@ namespace UserInterface.View
             if (e.Parameter as string != null)
                 if (Model.Commands.Run(e.Parameter as string, null))
                     e.Handled = true;
+        }
+
+        private void NodeContextMenu_Opened(object sender, RoutedEventArgs e)
+        {
+            // Only the items of the selected node's kind are offered.
+            var node = Model.ProjectExplorerSelectedItem;
+            foreach (var item in ((System.Windows.Controls.ContextMenu)sender).Items.OfType<System.Windows.Controls.MenuItem>())
+                item.Visibility = node != null && node.Type.Equals(item.Tag) ? Visibility.Visible : Visibility.Collapsed;
         }
 
         private void ProjectExplorer_MouseDoubleClick(object sender, MouseButtonEventArgs e)

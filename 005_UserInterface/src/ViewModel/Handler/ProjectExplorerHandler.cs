@@ -46,8 +46,8 @@ namespace UserInterface.ViewModel.Handler
         /// <summary>
         /// Values for new operating-strategy rows: mode 0 and a desired net power of 280.
         /// </summary>
-        private const int DefaultOperationMode = 0;
-        private const double DefaultPNet = 280;
+        internal const int DefaultOperationMode = 0;
+        internal const double DefaultPNet = 280;
 
         #endregion
 
