@@ -182,7 +182,7 @@ namespace RentaRa.Variables {
 			var filePath = this.Value.ToString();
 			if (File.Exists(filePath)) {
 				// Opens the file with the program associated with it.
-				System.Diagnostics.Process.Start(filePath);
+				System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(filePath) { UseShellExecute = true });
 			}
 			else {
 				var errorMessage = string.Format(FileChooserVariable.ErrorOpeningMessage, filePath);

@@ -77,7 +77,7 @@ namespace UserInterface.ViewModel
             {
                 if ( Commands.Contains( "CloseCommand" ) == false )
                 {
-                    Commands.Add( "CloseCommand", param => view.State = PanelViewState.AutoHide );
+                    Commands.Add( "CloseCommand", param => view.State = PanelViewState.Hidden );
                 }
 
                 return Commands[ "CloseCommand" ];

@@ -802,7 +802,7 @@ namespace UserInterface.ViewModel
                         {
                             CustomSettings.GetInstance().Reset();
 
-                            Process.Start(Application.ResourceAssembly.Location);
+                            Process.Start(Environment.ProcessPath);
                             Application.Current.Shutdown();
                         }
                     });

@@ -326,7 +326,7 @@ namespace UserInterface.ViewModel.Handler
            
                 // Process.Start with a file path opens it in the program the shell associates with
                 // .csv.
-                Process.Start(fullPath);
+                Process.Start(new ProcessStartInfo(fullPath) { UseShellExecute = true });
            
 
             Trace.WriteLine(string.Format("Showed file in \"{0}\"", fullPath));
@@ -415,7 +415,7 @@ namespace UserInterface.ViewModel.Handler
             var selPrj = GetSelectedProject();
             if (selPrj == null) return;
 
-            if (newFile)
+            if (newFile || selPrj.Path == null)
             {
                 var saveFileDialog = new SaveFileDialog
                 {
@@ -527,7 +527,7 @@ namespace UserInterface.ViewModel.Handler
                                                       fullPath));
             Trace.WriteLine("Launched open file...");
 
-                Process.Start(fullPath);
+                Process.Start(new ProcessStartInfo(fullPath) { UseShellExecute = true });
 
 
             Trace.WriteLine(string.Format("Showed file in \"{0}\"", fullPath));
@@ -549,7 +549,7 @@ namespace UserInterface.ViewModel.Handler
 
            
            
-                Process.Start(fullPath);
+                Process.Start(new ProcessStartInfo(fullPath) { UseShellExecute = true });
             
 
             Trace.WriteLine(string.Format("Showed file in \"{0}\"", fullPath));
