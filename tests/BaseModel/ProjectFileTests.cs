@@ -42,6 +42,7 @@ namespace Tests.BaseModel
                 var strategy = ProjectReader.LoadOperationalStatregy(folder.File("strategy.csv", Strategy), dayofyear);
                 Assert.Equal("strategy.csv", strategy.FileName);
                 Assert.Equal(new[] { 131.0104, 131.5 }, TableHelper.GetColumn(strategy.Data, "dayofyear"));
+                Assert.True(strategy.Data.Columns["dayofyear"].ReadOnly);
                 Assert.Equal(250.5, (double)strategy.Data.Rows[1]["pnet_desired"]);
 
                 var weatherCopy = Path.Combine(folder.Path, "weather-copy.csv");

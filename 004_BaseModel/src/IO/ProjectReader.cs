@@ -124,7 +124,7 @@ namespace BaseModel.IO
 
         /// <summary>
         /// Reads an operational strategy file ("opmode" and "pnet_desired" columns, one row a
-        /// weather row) and puts the weather's day of year beside its rows.
+        /// weather row) and puts the weather's day of year, read-only, beside its rows.
         /// </summary>
         public static OperationalStrategyDocument LoadOperationalStatregy(string path, List<double> dayofyear)
         {
@@ -199,6 +199,8 @@ namespace BaseModel.IO
             {
                 data.Rows[i][TableHelper.DayOfYearColumnName] = dayofyear[i];
             }
+            // The day of year is the weather's; edits and pastes leave it as it is.
+            data.Columns[TableHelper.DayOfYearColumnName].ReadOnly = true;
             return document;
         }
 
