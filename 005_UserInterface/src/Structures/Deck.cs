@@ -82,30 +82,33 @@ namespace UserInterface.Structures
 
         public double TES_ChargeLoad_0
         {
-            get { return Constants["TES_ChargeLoad_0"]; }
-            set { Constants["TES_ChargeLoad_0"] = value; }
+            get { return ConstantsOf("TES_ChargeLoad_0")["TES_ChargeLoad_0"]; }
+            set { ConstantsOf("TES_ChargeLoad_0")["TES_ChargeLoad_0"] = value; }
         }
 
         public double T_cold_tank_0
         {
-            get { return Constants["T_cold_tank_0"]; }
-            set { Constants["T_cold_tank_0"] = value; }
+            get { return ConstantsOf("T_cold_tank_0")["T_cold_tank_0"]; }
+            set { ConstantsOf("T_cold_tank_0")["T_cold_tank_0"] = value; }
         }
 
         public double T_hot_tank_0
         {
-            get { return Constants["T_hot_tank_0"]; }
-            set { Constants["T_hot_tank_0"] = value; }
-        }
-
-        private Dictionary<string, double> Constants
-        {
-            get { return Statements.OfType<ConstantStatement>().First(c => c.Constants.ContainsKey("T_hot_tank_0")).Constants; }
+            get { return ConstantsOf("T_hot_tank_0")["T_hot_tank_0"]; }
+            set { ConstantsOf("T_hot_tank_0")["T_hot_tank_0"] = value; }
         }
 
         private SimulationStatement Simulation
         {
             get { return Statements.OfType<SimulationStatement>().Single(); }
+        }
+
+        /// <summary>
+        /// The constants of the CONSTANTS statement that holds the named one.
+        /// </summary>
+        private Dictionary<string, double> ConstantsOf(string name)
+        {
+            return Statements.OfType<ConstantStatement>().First(c => c.Constants.ContainsKey(name)).Constants;
         }
 
         private AssignStatement Assign(int logicalUnit)

@@ -29,8 +29,6 @@ namespace UserInterface.ViewModel
 
         private readonly List<Curve> curves = new List<Curve>();
 
-        private readonly ProjectExplorerHandler handler;
-
         private readonly EditorPane view;
 
         private ProjectDocument project;
@@ -43,7 +41,6 @@ namespace UserInterface.ViewModel
             : base(view)
         {
             this.view = view;
-            this.handler = handler;
             InitializeChart(view.GrphOperationMode, "Operation mode", "[-]");
             InitializeChart(view.GrphElectricalOutput, "Electrical output", "[MW]");
             InitializeChart(view.GrphDumpedEnergy, "Dumped energy", "[MW]");
@@ -213,14 +210,14 @@ namespace UserInterface.ViewModel
         /// </summary>
         public void Parse(CSVBook book)
         {
-            var view = Table;
-            if (view == null)
+            var table = Table;
+            if (table == null)
             {
                 return;
             }
-            var rows = view.Table.Rows;
-            var cols = view.Table.Columns;
-            int first = Math.Max(0, this.view.Table.SelectedIndex);
+            var rows = table.Table.Rows;
+            var cols = table.Table.Columns;
+            int first = Math.Max(0, view.Table.SelectedIndex);
             var lastRowBook = Math.Min(rows.Count, first + book.Rows);
             var lastColBook = Math.Min(cols.Count, book.Columns);
             for (int i = first; i < lastRowBook; i++)
