@@ -215,33 +215,7 @@ namespace UserInterface.ViewModel
             {
                 return;
             }
-            var rows = table.Table.Rows;
-            var cols = table.Table.Columns;
-            int first = Math.Max(0, view.Table.SelectedIndex);
-            var lastRowBook = Math.Min(rows.Count, first + book.Rows);
-            var lastColBook = Math.Min(cols.Count, book.Columns);
-            for (int i = first; i < lastRowBook; i++)
-            {
-                for (int j = 0; j < lastColBook; j++)
-                {
-                    string str = book[i - first, j];
-                    if (cols[j].ReadOnly)
-                    {
-                        continue;
-                    }
-                    if (cols[j].DataType == typeof(double))
-                    {
-                        rows[i][j] = double.Parse(str);
-                        continue;
-                    }
-                    if (cols[j].DataType == typeof(string))
-                    {
-                        rows[i][j] = str;
-                        continue;
-                    }
-                    throw new FormatException("Clipboard wrong format: \"" + str + "\"");
-                }
-            }
+            WeatherViewModel.Paste(table.Table, Math.Max(0, view.Table.SelectedIndex), book, 0);
             Refresh();
         }
 

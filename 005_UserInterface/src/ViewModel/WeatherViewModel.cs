@@ -69,19 +69,29 @@ namespace UserInterface.ViewModel
         #region Methods
         public void Parse(CSVBook book)
         {
-            var rows = Data.Rows;
-            var cols = Data.Columns;
+            // Columns 0 to 4 are never written. Book column j goes to table column j, so the
+            // book's first five columns are ignored.
+            Paste(Data, SelectedIndex, book, 5);
+            // Raised once, after all cells are written.
+            OnPropertyChanged("Data");
+        }
+
+        /// <summary>
+        /// Writes the book into the table from the row selectedIndex and the column firstColumn.
+        /// </summary>
+        internal static void Paste(DataTable table, int selectedIndex, CSVBook book, int firstColumn)
+        {
+            var rows = table.Rows;
+            var cols = table.Columns;
             // Pasting starts at SelectedIndex and is clipped to the table. With 100 rows,
             // SelectedIndex 95 and 10 book rows, only rows 95 to 99 are written.
-            var lastRowBook = Math.Min(rows.Count, SelectedIndex + book.Rows);
+            var lastRowBook = Math.Min(rows.Count, selectedIndex + book.Rows);
             var lastColBook = Math.Min(cols.Count, book.Columns);
-            for (int i = SelectedIndex; i < lastRowBook; i++)
+            for (int i = selectedIndex; i < lastRowBook; i++)
             {
-                // Columns 0 to 4 are never written. Book column j goes to table column j, so the
-                // book's first five columns are ignored.
-                for (int j = 5; j < lastColBook; j++)
+                for (int j = firstColumn; j < lastColBook; j++)
                 {
-                    string str = book[i - SelectedIndex, j];
+                    string str = book[i - selectedIndex, j];
                     // Read-only columns are skipped without error.
                     if (!cols[j].ReadOnly)
                     {
@@ -103,9 +113,7 @@ namespace UserInterface.ViewModel
                     }
                 }
             }
-            // Raised once, after all cells are written.
-            OnPropertyChanged("Data");
-        } 
+        }
         #endregion
     }
 }
