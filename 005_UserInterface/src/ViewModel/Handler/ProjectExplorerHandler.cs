@@ -78,6 +78,7 @@ namespace UserInterface.ViewModel.Handler
             // The editor is detached before the project leaves the solution, so it never shows a
             // project that is no longer in the tree.
             Model.Editor.Project = null;
+            Model.Editor.RemoveAllCurves(selPrj.ProjectId);
             Solution.Remove(selPrj);
             Model.ProjectExplorerSelectedItem = null;
 
@@ -130,6 +131,8 @@ namespace UserInterface.ViewModel.Handler
                 // notification then redraws the tree without the node.
                 selPrj.OperationalStrategy.Dispose();
                 selPrj.OperationalStrategy = null;
+                Model.Editor.RemoveAllCurves(selPrj.ProjectId);
+                Model.Editor.Project = selPrj;
 
                 Model.OnPropertyChanged("Solution");
 
@@ -155,6 +158,8 @@ namespace UserInterface.ViewModel.Handler
             {
                 selPrj.Result.Dispose();
                 selPrj.Result = null;
+                Model.Editor.RemoveAllCurves(selPrj.ProjectId);
+                Model.Editor.Project = selPrj;
 
                 Model.OnPropertyChanged("Solution");
 
@@ -376,11 +381,6 @@ namespace UserInterface.ViewModel.Handler
             var selPrj = GetSelectedProject();
             if (selPrj == null) return;
 
-            if (selPrj.Result != null)
-            {
-                selPrj.Result.Dispose();
-            }
-
             var newResult = new ResultDocument();
 
             // RunTrnsys returns null when an input is missing, the user declines, or the run fails
@@ -406,6 +406,8 @@ namespace UserInterface.ViewModel.Handler
 
                 // Setting the editor project again makes it show the new result.
                 Model.Editor.Project = selPrj;
+
+                Model.OnPropertyChanged("Solution");
             }
         }
 
