@@ -22,13 +22,16 @@ namespace Xceed.Wpf.Toolkit.PropertyGrid
     public class PropertyGrid : ContentControl
     {
         public static readonly DependencyProperty CategoryHeaderStyleProperty =
-            DependencyProperty.Register("CategoryHeaderStyle", typeof(Style), typeof(PropertyGrid),
-            new FrameworkPropertyMetadata(null, OnChanged));
+            DependencyProperty.Register("CategoryHeaderStyle", typeof(Style), typeof(PropertyGrid));
 
         public static readonly DependencyProperty SelectedObjectProperty =
             DependencyProperty.Register("SelectedObject", typeof(object), typeof(PropertyGrid),
             new FrameworkPropertyMetadata(null, OnChanged));
 
+        /// <summary>
+        /// Taken from the callers' styles but left unapplied: each category keeps WPF's own
+        /// expander, so that it shows its properties.
+        /// </summary>
         public Style CategoryHeaderStyle
         {
             get { return (Style)GetValue(CategoryHeaderStyleProperty); }
@@ -78,7 +81,7 @@ namespace Xceed.Wpf.Toolkit.PropertyGrid
                     Grid.SetColumn(editor, 1);
                     grid.Children.Add(editor);
                 }
-                panel.Children.Add(new Expander { Header = category.Key, IsExpanded = true, Content = grid, Style = CategoryHeaderStyle });
+                panel.Children.Add(new Expander { Header = category.Key, IsExpanded = true, Content = grid });
             }
         }
 

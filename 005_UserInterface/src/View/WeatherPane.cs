@@ -105,9 +105,9 @@ namespace UserInterface.View
                             }
                         }
                     });
-            // The binding is registered for the WeatherPane class, not added to this instance's
-            // CommandBindings.
-            CommandManager.RegisterClassCommandBinding(typeof(WeatherPane), commandBinding);   
+            // The binding belongs to this pane, so a paste goes into the table of the pane where
+            // the user pastes.
+            CommandBindings.Add(commandBinding);
         }
         #endregion
  

@@ -204,9 +204,10 @@ namespace UserInterface.ViewModel
         #region Methods
 
         /// <summary>
-        /// Pastes the book into the strategy table from its selected row, as the weather pane
-        /// does: book column j goes to table column j, read-only columns are skipped, and a
-        /// column that is neither number nor text raises FormatException.
+        /// Pastes the book into the strategy table from the row of its current cell, as the
+        /// weather pane does: book column j goes to table column j, read-only columns are skipped,
+        /// and a column that is neither number nor text raises FormatException. The project's
+        /// curves are then drawn again from the pasted values.
         /// </summary>
         public void Parse(CSVBook book)
         {
@@ -215,8 +216,9 @@ namespace UserInterface.ViewModel
             {
                 return;
             }
-            WeatherViewModel.Paste(table.Table, Math.Max(0, view.Table.SelectedIndex), book, 0);
-            Refresh();
+            WeatherViewModel.Paste(table.Table, Math.Max(0, view.Table.Items.IndexOf(view.Table.CurrentCell.Item)), book, 0);
+            RemoveAllCurves(project.ProjectId);
+            AddCurves(project);
         }
 
         /// <summary>

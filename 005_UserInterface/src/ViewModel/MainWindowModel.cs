@@ -314,7 +314,7 @@ namespace UserInterface.ViewModel
                         State = ApplicationStateType.Working;
 
                         // Reuses an existing About pane, even one that is hidden, so repeated
-                        // clicks never stack up copies.
+                        // clicks never stack up copies; a hidden one is shown again.
                         var openedDocument = FirstOrDefault(x => x.ContentId == typeof(AboutPane).Name);
                         if (openedDocument == null)
                         {
@@ -322,7 +322,7 @@ namespace UserInterface.ViewModel
                             Documents.Add(openedDocument);
                         }
 
-                        ActiveDocument = openedDocument;
+                        ToVisible(openedDocument.ContentId);
 
                         State = ApplicationStateType.Default;
                         ProgressState = TaskbarItemProgressState.None;
