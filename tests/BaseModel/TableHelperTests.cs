@@ -27,26 +27,25 @@ namespace Tests.BaseModel
         public void DailySummaryRunsFromSunriseToSunrise()
         {
             // time [h], dni, pnet, sf_dumped: day 131 at noon and evening, night rows before the
-            // sunrise of day 132 still belong to day 131, then day 132, then the first row of 133.
+            // sunrise of day 132 still belong to day 131, then day 132, then the last day, 133.
             var table = MainOutputs(
                 new[] { 12.0, 14400, 40, 4 },
                 new[] { 18.0, 14400, -8, 0 },
                 new[] { 26.0, 0, 0, 0 },
                 new[] { 30.0, 28800, 80, 8 },
                 new[] { 36.0, 14400, 20, 0 },
-                new[] { 54.0, 0, 0, 0 });
+                new[] { 54.0, 7200, 4, 4 });
 
             var summary = table.GetSummaryOfDailyResult();
 
             Assert.Equal(new[] { "solarday", "sunrise", "dni", "pnet", "sf_dumped", "rownum" },
                 summary.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
-            Assert.Equal(new[] { 131.0, 132.0 }, summary.Rows.Cast<DataRow>().Select(r => (double)r["solarday"]));
-            Assert.Equal(new[] { 2.0, 3.0 }, summary.Rows.Cast<DataRow>().Select(r => (double)r["dni"]));
-            Assert.Equal(new[] { 10.0, 25.0 }, summary.Rows.Cast<DataRow>().Select(r => (double)r["pnet"]));
-            Assert.Equal(new[] { 1.0, 2.0 }, summary.Rows.Cast<DataRow>().Select(r => (double)r["sf_dumped"]));
-            var sunrise = (double)summary.Rows[0]["sunrise"];
-            Assert.InRange(sunrise, 4.0, 5.5);
-            Assert.Equal(new[] { 1, 2 }, summary.Rows.Cast<DataRow>().Select(r => (int)r["rownum"]));
+            Assert.Equal(new[] { 131.0, 132.0, 133.0 }, summary.Rows.Cast<DataRow>().Select(r => (double)r["solarday"]));
+            Assert.Equal(new[] { 2.0, 3.0, 0.5 }, summary.Rows.Cast<DataRow>().Select(r => (double)r["dni"]));
+            Assert.Equal(new[] { 10.0, 25.0, 1.0 }, summary.Rows.Cast<DataRow>().Select(r => (double)r["pnet"]));
+            Assert.Equal(new[] { 1.0, 2.0, 1.0 }, summary.Rows.Cast<DataRow>().Select(r => (double)r["sf_dumped"]));
+            Assert.All(summary.Rows.Cast<DataRow>(), r => Assert.InRange((double)r["sunrise"], 4.0, 5.5));
+            Assert.Equal(new[] { 1, 2, 3 }, summary.Rows.Cast<DataRow>().Select(r => (int)r["rownum"]));
             Assert.True(table.Columns.Contains("xtime"));
         }
 

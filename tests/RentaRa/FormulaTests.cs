@@ -88,6 +88,8 @@ namespace Tests.RentaRa
         [InlineData("1 $ 2", "Position: 1 , 3")]
         [InlineData("foo(1)", "Position: 1 , 1")]
         [InlineData("switch3(1,2)", "Position: 1 , 1")]
+        [InlineData("pow(2)", "Position: 1 , 1")]
+        [InlineData("1 + if(a, 2)", "Position: 1 , 5")]
         public void SyntaxErrorRaisesParserExceptionWithItsPosition(string formula, string position)
         {
             var error = Assert.Throws<ParserException>(() => new PExpressionParser().Parse(formula));

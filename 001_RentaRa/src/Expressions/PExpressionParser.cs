@@ -207,21 +207,29 @@ namespace RentaRa.Expressions
             switch (name)
             {
                 case IfFunction.FunctionName:
+                    CheckNumberParameters(nameToken, parameters, IfFunction.NumberParameters);
                     return new IfFunction(parameters);
                 case PowFunction.FunctionName:
+                    CheckNumberParameters(nameToken, parameters, PowFunction.NumberParameters);
                     return new PowFunction(parameters);
                 case Round3Function.FunctionName:
+                    CheckNumberParameters(nameToken, parameters, Round3Function.NumberParameters);
                     return new Round3Function(parameters);
                 case Switch3Function.FunctionName:
-                    if (parameters.Count < Switch3Function.NumberParameters)
-                    {
-                        throw new ParserException("Too few parameters", nameToken.Line, nameToken.Column, name,
-                            Switch3Function.NumberParameters + " parameters");
-                    }
+                    CheckNumberParameters(nameToken, parameters, Switch3Function.NumberParameters);
                     return new Switch3Function(parameters);
                 default:
                     throw new ParserException("Unknown function", nameToken.Line, nameToken.Column, name,
                         "if, pow, round3 or switch3");
+            }
+        }
+
+        private static void CheckNumberParameters(Token nameToken, List<IExpression> parameters, int numberParameters)
+        {
+            if (parameters.Count < numberParameters)
+            {
+                throw new ParserException("Too few parameters", nameToken.Line, nameToken.Column, nameToken.Text,
+                    numberParameters + " parameters");
             }
         }
 

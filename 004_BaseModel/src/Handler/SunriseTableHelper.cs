@@ -8,9 +8,9 @@ namespace BaseModel.Handler
 	{
 		/// <summary>
 		/// Builds one summary row per solar day, a day that runs from one sunrise to the next. The
-		/// caller's table is left untouched because the work is done on a copy. Rows are emitted
-		/// only when the solar day changes. The row sums are divided by the constants below as they
-		/// stand.
+		/// caller's table is left untouched because the work is done on a copy. A day's row is
+		/// emitted when the next solar day starts, and the last day's after the last row. The row
+		/// sums are divided by the constants below as they stand.
 		/// </summary>
 		public static DataTable GetSummaryOfDailyResult(this DataTable source) {
 			var dt  = new DataTable();
@@ -43,14 +43,8 @@ namespace BaseModel.Handler
 				foreach(var row in table.Rows.Cast<DataRow>()) {
 					var solarday = (double)row[TableHelper.SolarDayColumnName];
 					if(solarday != lastday) {
-						var newrow = dt.NewRow();
-						newrow[TableHelper.SolarDayColumnName] = lastday;
-						newrow[TableHelper.DniColumnName] = Math.Round(solarDNI / 14400,4);
-						newrow[TableHelper.PNetColumnName] = Math.Round(solarPNET / 4,4);
-						newrow[TableHelper.SfDumpedColumnName] = Math.Round(solarSF / 4,4);
 						// The sunrise is taken from the first row of the next solar day.
-						newrow[TableHelper.SunriseColumnName] = row[TableHelper.SunriseColumnName];
-						dt.Rows.Add(newrow);
+						dt.AddSummaryRow(lastday,solarDNI,solarPNET,solarSF,row);
 						solarDNI = 0;
 						solarPNET = 0;
 						solarSF = 0;
@@ -64,8 +58,19 @@ namespace BaseModel.Handler
 						solarPNET += (double)row[TableHelper.PNetColumnName];
 					solarSF += (double)row[TableHelper.SfDumpedColumnName];
 				}
+				// The last solar day takes its sunrise from the last row.
+				dt.AddSummaryRow(lastday,solarDNI,solarPNET,solarSF,table.Rows[table.Rows.Count - 1]);
 			}
 			return dt;
+		}
+		private static void AddSummaryRow(this DataTable dt,double solarday,double solarDNI,double solarPNET,double solarSF,DataRow sunriseRow) {
+			var newrow = dt.NewRow();
+			newrow[TableHelper.SolarDayColumnName] = solarday;
+			newrow[TableHelper.DniColumnName] = Math.Round(solarDNI / 14400,4);
+			newrow[TableHelper.PNetColumnName] = Math.Round(solarPNET / 4,4);
+			newrow[TableHelper.SfDumpedColumnName] = Math.Round(solarSF / 4,4);
+			newrow[TableHelper.SunriseColumnName] = sunriseRow[TableHelper.SunriseColumnName];
+			dt.Rows.Add(newrow);
 		}
 		/// <summary>
 		/// A row before that day's sunrise belongs to the previous solar day. Example: time 3.5,

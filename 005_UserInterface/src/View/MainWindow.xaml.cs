@@ -83,7 +83,7 @@ namespace UserInterface.View
         private void CommandBinding_Executed(object sender, ExecutedRoutedEventArgs e)
         {
             // Only string parameters run. The parameter is the command name from CommandParameter
-            // in the XAML, for example "StartSimulationCommand". The event is marked handled only
+            // in the XAML, for example "RunTrnsysCommand". The event is marked handled only
             // when Run returns true.
             if (e.Parameter as string != null)
                 if (Model.Commands.Run(e.Parameter as string, null))
