@@ -6,19 +6,13 @@ using System.Collections.Generic;
 namespace CSMatIO.Types
 {
     /// <summary>
-    /// A named MATLAB array with its dimensions.
+    /// A named MATLAB array with its dimensions; the stand-in keeps neither, as nothing reads them.
     /// </summary>
     public abstract class MLArray
     {
         protected MLArray(string name, int[] dims)
         {
-            Name = name;
-            Dimensions = dims;
         }
-
-        public string Name { get; private set; }
-
-        public int[] Dimensions { get; private set; }
     }
 
     /// <summary>

@@ -26,11 +26,6 @@ namespace Microsoft.Office.Interop.Excel
             Worksheets = new Sheets(this);
         }
 
-        public Application Application
-        {
-            get { return application; }
-        }
-
         public string FullName { get; private set; }
 
         public Sheets Worksheets { get; private set; }
@@ -38,15 +33,6 @@ namespace Microsoft.Office.Interop.Excel
         public void Close()
         {
             application.Workbooks.Remove(this);
-        }
-
-        public void Save()
-        {
-            if (FullName == null)
-            {
-                throw new COMException("The workbook has no file name yet; use SaveAs.");
-            }
-            SaveAs(FullName);
         }
 
         public void SaveAs(string fileName)
@@ -127,11 +113,6 @@ namespace Microsoft.Office.Interop.Excel
         internal Sheets(Workbook workbook)
         {
             this.workbook = workbook;
-        }
-
-        public int Count
-        {
-            get { return sheets.Count; }
         }
 
         /// <summary>

@@ -18,7 +18,6 @@ namespace Microsoft.Office.Interop.Excel
             Name = name;
             Visible = XlSheetVisibility.xlSheetVisible;
             CellValues = new Dictionary<Tuple<int, int>, object>();
-            CellFormats = new Dictionary<Tuple<int, int>, object>();
         }
 
         /// <summary>
@@ -32,8 +31,6 @@ namespace Microsoft.Office.Interop.Excel
         public string Name { get; set; }
 
         public XlSheetVisibility Visible { get; set; }
-
-        internal Dictionary<Tuple<int, int>, object> CellFormats { get; private set; }
 
         internal Dictionary<Tuple<int, int>, object> CellValues { get; private set; }
 
@@ -62,7 +59,6 @@ namespace Microsoft.Office.Interop.Excel
         internal void DeleteColumns(int first, int last)
         {
             Shift(CellValues, first, last, false);
-            Shift(CellFormats, first, last, false);
         }
 
         /// <summary>
@@ -71,7 +67,6 @@ namespace Microsoft.Office.Interop.Excel
         internal void DeleteRows(int first, int last)
         {
             Shift(CellValues, first, last, true);
-            Shift(CellFormats, first, last, true);
         }
 
         private static Tuple<int, int> ParseAddress(string address)
@@ -147,14 +142,12 @@ namespace Microsoft.Office.Interop.Excel
             get { return new Range(sheet, row1, 1, row2, int.MaxValue); }
         }
 
+        /// <summary>
+        /// The cells' number format; the stand-in keeps none, as it shows no cell.
+        /// </summary>
         public object NumberFormat
         {
-            get
-            {
-                object format;
-                return sheet.CellFormats.TryGetValue(Tuple.Create(row1, column1), out format) ? format : "General";
-            }
-            set { ForEachCell((row, column) => sheet.CellFormats[Tuple.Create(row, column)] = value); }
+            set { }
         }
 
         /// <summary>
