@@ -32,6 +32,13 @@ namespace Tests.RentaRa
             Assert.True(new PExpressionParser().Parse("4/2").IsValid);
         }
 
+        [Fact]
+        public void NotOfANonBooleanIsInvalid()
+        {
+            Assert.False(new PExpressionParser().Parse("!(5)").IsValid);
+            Assert.True(new PExpressionParser().Parse("!(0)").IsValid);
+        }
+
         [Theory]
         [InlineData("3 gt 2", 1)]
         [InlineData("2 gteq 3", 0)]

@@ -226,7 +226,7 @@ namespace RentaRa.IO
             foreach (var entry in varProps)
             {
                 var defaultEntry = defaultInfo.ToList().First(x => x.Name == entry.Name);
-                if (!entry.Value.Equals(defaultEntry.Value))
+                if (!Equals(entry.Value, defaultEntry.Value))
                 {
                     var value = Converter.ToString(entry.Value);
                     // Entity text in the value is replaced by its symbol before writing. For

@@ -52,9 +52,8 @@ namespace RentaRa.IO {
 			}
 			if (value is string) {
 				var stringValue = value as string;
-				// NumberFormatInfo carries no date format, so dates are parsed in the current
-				// culture, the same culture ToShortDateString writes them in.
-				return DateTime.Parse(stringValue, this.NFormat);
+				// Dates are parsed in the invariant culture, the one ToString writes them in.
+				return DateTime.Parse(stringValue, CultureInfo.InvariantCulture);
 			}
 			throw new NotSupportedException();
 		}
@@ -107,10 +106,11 @@ namespace RentaRa.IO {
 				return ((bool)value).ToString(this.NFormat).ToLower();
 			}
 			if (value is DateTime) {
-				return ((DateTime)value).ToShortDateString();
+				return ((DateTime)value).ToString(CultureInfo.InvariantCulture);
 			}
 
-			return value.ToString();
+			// A null value, such as an unset string, is written as an empty string.
+			return System.Convert.ToString(value);
 		}
 
 		public ushort ToUInt16(object value) {

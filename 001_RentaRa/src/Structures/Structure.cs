@@ -650,6 +650,11 @@ namespace RentaRa.Structures
 				foreach(IVariable item in e.OldItems)
 				{
 					Children.Items.Remove(item);
+					// A grouped variable sits in its GroupBox's StackPanel instead.
+					foreach(GroupBox g in Children.Items.OfType<GroupBox>().Where(x => x.Content is StackPanel))
+					{
+						((StackPanel)g.Content).Children.Remove(item as UIElement);
+					}
 				}
 			}
 		}

@@ -177,9 +177,8 @@ namespace RentaRa.Variables
                 string cleared;
                 cleared = value.Replace("\n", string.Empty);
                 cleared = cleared.Replace("\r", string.Empty);
-                // Parts must pair up as value|text after empty ones are removed; an odd count
-                // makes multiparts[i + 1] throw.
-                var multiparts = cleared.ToString().Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
+                // Parts pair up as value|text, empty ones included; an empty list gives no parts.
+                var multiparts = cleared.Length == 0 ? new string[0] : cleared.Split('|');
                 // An empty list is only traced; the list is still cleared below.
                 if(multiparts.Length == 0)
                 { Trace.WriteLine("The variable " + ToString() + " is a " + typeof(DecimalComboVariable).Name + " and does not have valuesource."); }

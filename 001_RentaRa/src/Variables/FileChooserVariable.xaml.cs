@@ -152,20 +152,29 @@ namespace RentaRa.Variables {
 
 		/// <summary>
 		/// Converts the icon associated with the file into a WPF image source by way of a GDI
-		/// bitmap.
+		/// bitmap, which is deleted once the image source holds a copy of it.
 		/// </summary>
 		private static ImageSource GetIconImage(string path) {
-			var icon = System.Drawing.Icon.ExtractAssociatedIcon(path);
-			var bitmap = icon.ToBitmap();
-			var hBitmap = bitmap.GetHbitmap();
-			var imageSource = Imaging.CreateBitmapSourceFromHBitmap(
-				hBitmap, 
-				IntPtr.Zero, 
-				Int32Rect.Empty,
-				BitmapSizeOptions.FromEmptyOptions()
-			);
-			return imageSource;
+			using (var icon = System.Drawing.Icon.ExtractAssociatedIcon(path))
+			using (var bitmap = icon.ToBitmap()) {
+				var hBitmap = bitmap.GetHbitmap();
+				try {
+					var imageSource = Imaging.CreateBitmapSourceFromHBitmap(
+						hBitmap, 
+						IntPtr.Zero, 
+						Int32Rect.Empty,
+						BitmapSizeOptions.FromEmptyOptions()
+					);
+					return imageSource;
+				}
+				finally {
+					FileChooserVariable.DeleteObject(hBitmap);
+				}
+			}
 		}
+
+		[System.Runtime.InteropServices.DllImport("gdi32.dll")]
+		private static extern bool DeleteObject(IntPtr hObject);
 
 		private void LoadFile(object sender, MouseButtonEventArgs e) {
 			var dialog = new OpenFileDialog();

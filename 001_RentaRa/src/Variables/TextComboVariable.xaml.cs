@@ -154,9 +154,9 @@ namespace RentaRa.Variables
                     // Line breaks are dropped so a list written over several lines parses as one.
                     cleared = value.Replace("\n", string.Empty);
                     cleared = cleared.Replace("\r", string.Empty);
-                    // Empty parts are discarded, so the remaining parts must pair up exactly; an
-                    // odd count makes multiparts[i + 1] throw IndexOutOfRangeException.
-                    var multiparts = cleared.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
+                    // Empty parts are kept, so an item with an empty value or text keeps its pair;
+                    // an empty list gives no parts.
+                    var multiparts = cleared.Length == 0 ? new string[0] : cleared.Split('|');
 
                     ValueSource.Clear();
                     for(var i = 0; i < multiparts.Length; i += 2)

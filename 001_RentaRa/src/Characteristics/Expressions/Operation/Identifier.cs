@@ -112,8 +112,8 @@ namespace RentaRa.Characteristics.Expressions.Operation
         {
             if (obj is Identifier)
             {
-                // Identifiers are compared by their current evaluated values, not by their names.
-                return this.Value.Equals((obj as Identifier).Value);
+                // Identifiers are compared by their names, not by their current values.
+                return this.Id == (obj as Identifier).Id;
             }
             return false;
         }

@@ -25,8 +25,8 @@ namespace RentaRa.Characteristics.Expressions.Operation
             {
                 if (this.ContentExpression.IsValid)
                 {
-                    double value = this.Value;
-                    // Validity requires the evaluated result to be exactly 0 or 1.
+                    double value = this.ContentExpression.Value;
+                    // Validity requires the inner expression's value to be exactly 0 or 1.
                     return (value == 0.0d || value == 1.0d);
                 }
                 return false;
