@@ -29,8 +29,8 @@ namespace Tests.DrasaVan
             Assert.Equal("sensor off", sum[1].StateInfo);
 
             var average = ValuesCollection.Average(Numbers(3, 5), Numbers(5, 7));
-            Assert.Equal(new[] { 4.0, 6.0 }, average.ToDoubleList().OrderBy(x => x));
-            Assert.Throws<ArgumentOutOfRangeException>(() => ValuesCollection.Average(Numbers(1, 2), Numbers(1)));
+            Assert.Equal(new[] { 4.0, 6.0 }, average.ToDoubleList());
+            Assert.Equal(new[] { 2.0 }, ValuesCollection.Average(Numbers(1, 2), Numbers(3)).ToDoubleList());
         }
 
         [Fact]

@@ -85,10 +85,9 @@ namespace DrasaVan.Collections
             // The result takes the unit of the first good sample in collection1; if none is good
             // the unit is empty.
             string unit = collection1.FindUnit();
-            int count = collection1.Count;
+            // As with the sum, the result has the length of the shorter collection.
+            int count = Math.Min(collection1.Count, collection2.Count);
             ValuesCollection result = new ValuesCollection(count);
-            // Length follows collection1 only, so a shorter collection2 throws
-            // ArgumentOutOfRangeException, which the catch below does not handle.
             for (int i = 0; i < count; i++)
             {
                 try
@@ -240,9 +239,14 @@ namespace DrasaVan.Collections
         /// </summary>
         public override int GetHashCode()
         {
-            // Hash stays reference-based while Equals compares contents, so equal collections can
-            // hash differently in dictionaries.
-            return base.GetHashCode();
+            // Built from the samples in order, as Equals compares them, so equal collections hash
+            // alike.
+            int hash = Count;
+            foreach (IValue item in this)
+            {
+                hash = hash * 31 + item.GetHashCode();
+            }
+            return hash;
         }
 
         /// <summary>
@@ -373,8 +377,8 @@ namespace DrasaVan.Collections
         public List<double> ToDoubleList()
         {
             // Unlike the other exports, bad or non-numeric values are not replaced, and any cast
-            // failure throws; AsParallel().ToList() is not asked to keep order (no AsOrdered).
-            return this.AsParallel().Select(x => (double)x.Value).ToList();
+            // failure throws; AsOrdered keeps the doubles in the order of the samples.
+            return this.AsParallel().AsOrdered().Select(x => (double)x.Value).ToList();
         }
 
         #endregion METHODS
