@@ -203,7 +203,7 @@ namespace RalteTra.Excel
             Info.Remove(currentCell);
 
             //Shift the rest
-            Info.OfType<XArrayInfo>().Where(x => x.Column > currentCell.Column).ToList().ForEach(x => x.Column--);
+            Info.Where(x => x.Column > currentCell.Column).ToList().ForEach(x => x.Column--);
         }
 
         public void DeleteRow(string key)
@@ -217,7 +217,7 @@ namespace RalteTra.Excel
             Info.Remove(currentCell);
 
             //Shift the rest
-            Info.OfType<XArrayInfo>().Where(x => x.Row > currentCell.Row).ToList().ForEach(x => x.Row--);
+            Info.Where(x => x.Row > currentCell.Row).ToList().ForEach(x => x.Row--);
         }
 
         public void Dispose()
@@ -558,12 +558,13 @@ namespace RalteTra.Excel
                 Excel.Range range = sheet[info.Range(), info.ToRange(size)];
                 dynamic value = range.Value;
                 var valueArray = (object[,]) value;
+                // An empty cell reads as an empty string.
                 if (info.Orientation == XOrientation.Vertical)
                     for (var i = 1; i <= size; i++)
-                        result.Add(valueArray[i, 1].ToString());
+                        result.Add(System.Convert.ToString(valueArray[i, 1]));
                 else
                     for (var j = 1; j <= size; j++)
-                        result.Add(valueArray[1, j].ToString());
+                        result.Add(System.Convert.ToString(valueArray[1, j]));
             }
             catch (COMException ex)
             {
@@ -585,7 +586,8 @@ namespace RalteTra.Excel
 
         public List<List<int>> ReadMatrixInt(string key, int numRows, int numColumns)
         {
-            return ReadMatrix<int>(key, numRows, numColumns);
+            // Numbers arrive as double; same truncation as ReadInt, applied to each item.
+            return ReadMatrix<double>(key, numRows, numColumns).Select(x => x.Select(y => (int) y).ToList()).ToList();
         }
 
         public List<List<IValue>> ReadMatrixIValue(string key, int numRows, int numColumns)
@@ -652,8 +654,9 @@ namespace RalteTra.Excel
                 for (var i = 1; i <= numRows; i++)
                 {
                     result.Add(new List<string>(numColumns));
+                    // An empty cell reads as an empty string.
                     for (var j = 1; j <= numColumns; j++)
-                        result[i - 1].Add(valueArray[i, j].ToString());
+                        result[i - 1].Add(System.Convert.ToString(valueArray[i, j]));
                 }
             }
             catch (COMException ex)
@@ -1018,16 +1021,19 @@ namespace RalteTra.Excel
             var result = new List<List<IValue>>();
             var preResult = new List<IValue>();
             var state = collection[0].IsGood();
+            var type = collection[0].GetType();
             foreach (var item in collection)
             {
-                // Starts a new run each time IsGood() flips. Example: good, good, bad, good gives
-                // [[good, good], [bad], [good]]. An empty collection throws ArgumentException
-                // rather than returning no runs.
-                if (item.IsGood() != state)
+                // Starts a new run each time IsGood() or the item's type changes. Example: good,
+                // good, bad, good gives [[good, good], [bad], [good]], and a number, a text and a
+                // number give three runs. An empty collection throws ArgumentException rather
+                // than returning no runs.
+                if (item.IsGood() != state || item.GetType() != type)
                 {
                     result.Add(preResult);
                     preResult = new List<IValue>();
-                    state = !state;
+                    state = item.IsGood();
+                    type = item.GetType();
                 }
                 preResult.Add(item);
             }
@@ -1042,8 +1048,8 @@ namespace RalteTra.Excel
             foreach (var list in lists)
             {
                 // The first item decides the type of the whole run, and every item in the run is
-                // cast to that type. So a run must not mix decimal, string and bool values. Runs
-                // that are not good write their StateInfo text.
+                // cast to that type; SplitCollection keeps each run to one type. Runs that are not
+                // good write their StateInfo text.
                 if (list[0] is IDecimalValue)
                 {
                     var temporalList = list.Select(x => (double) x.Value).ToList();

@@ -92,6 +92,11 @@ Data;array;right;3;10;Vertical";
             Assert.Equal(new DecimalManualValue(6), block[0][1]);
             Assert.Equal("Empty value", block[1][0].StateInfo);
             Assert.Equal(new List<double> { 5, 6 }, sheet.ReadMatrixDouble("block", 1, 2).Single());
+            Assert.Equal(new List<int> { 5, 6 }, sheet.ReadMatrixInt("block", 1, 2).Single());
+
+            sheet.Write("row", new List<string> { "x" });
+            Assert.Equal(new[] { "x", "6", "" }, sheet.ReadListString("row", 3));
+            Assert.Equal(new[] { "x", "6", "", "" }, sheet.ReadMatrixString("block", 2, 2).SelectMany(r => r));
         }
 
         [Fact]
@@ -103,6 +108,9 @@ Data;array;right;3;10;Vertical";
             Assert.Equal(new object[] { 1.0, 2.0, "off", 4.0 }, read.Take(4).Select(v => v.Value));
             Assert.IsType<NullValue>(read[4]);
             Assert.All(read, v => Assert.Equal("MW", v.Unit));
+
+            sheet.Write("runs", new List<IValue> { new DecimalManualValue(1), new StringManualValue("x"), new DecimalManualValue(3) });
+            Assert.Equal(new object[] { 1.0, "x", 3.0 }, sheet.ReadListIValue("runs", 3).Select(v => v.Value));
         }
 
         [Fact]
@@ -123,10 +131,23 @@ Data;array;right;3;10;Vertical";
         {
             var sheet = OpenData();
             sheet.Write("right", new List<double> { 4, 5 });
+            sheet.Write("name", "Solana");
+            sheet.Write("block", new List<double> { 7, 8 });
             sheet.DeleteColumn("column");
             Assert.False(sheet.Contains("column"));
             Assert.Equal(9, sheet.Info.Single(i => i.Name == "right").Column);
             Assert.Equal(new[] { 4.0, 5 }, sheet.ReadListDouble("right", 2));
+            Assert.Equal("Solana", sheet.ReadString("name"));
+            Assert.Equal(new[] { 7.0, 8 }, sheet.ReadMatrixDouble("block", 2, 1).SelectMany(r => r));
+        }
+
+        [Fact]
+        public void DeleteRowShiftsTheCellsBelow()
+        {
+            var sheet = OpenData();
+            sheet.Write("block", new List<double> { 7, 8 });
+            sheet.DeleteRow("count");
+            Assert.Equal(new[] { 7.0, 8 }, sheet.ReadMatrixDouble("block", 2, 1).SelectMany(r => r));
         }
 
         [Fact]
