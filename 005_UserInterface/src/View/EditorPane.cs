@@ -70,7 +70,7 @@ namespace UserInterface.View
 
         #region Constructor
         /// <summary>
-        /// The view model gets this pane and the project handler. The paste binding is registered
+        /// The view model gets this pane and the project handler. The paste binding is added
         /// last, after the model exists.
         /// </summary>
         public EditorPane(ProjectExplorerHandler projectHandler)
@@ -134,9 +134,8 @@ namespace UserInterface.View
                         }
                     }
                 });
-            // The binding is registered for the EditorPane class, not added to this instance's
-            // CommandBindings.
-            CommandManager.RegisterClassCommandBinding(typeof(EditorPane), commandBinding); 
+            // The binding belongs to this pane, so a paste goes into this pane's model.
+            CommandBindings.Add(commandBinding);
         }
         #endregion
     }

@@ -126,9 +126,8 @@ namespace UserInterface.ViewModel
         /// <returns>Index of color;</returns>
         private int GenerateIndex()
         {
-            // The upper bound of Random.Next is exclusive, so the last colour in the list is never
-            // picked while others remain, and with one colour left index 0 is returned.
-            return generator.Next(0, palete.Count - 1);
+            // The upper bound of Random.Next is exclusive, so every colour left can be picked.
+            return generator.Next(0, palete.Count);
         }
     }
 }

@@ -35,16 +35,19 @@ namespace UserInterface.ViewModel
             }
             else
             {
-                // Text written without a newline is added to the newest entry, so a partial line
-                // is joined to what came before it.
-                string message1 = this.items[0] + message;
-                List<string> messages = new List<string>(message1.Split(new char[] { '\n' },
-                    StringSplitOptions.RemoveEmptyEntries));
-                // Lines are reversed before inserting at index 0 so the batch keeps its original
-                // order with its last line on top.
-                messages.Reverse();
                 this.dispatcher.BeginInvoke(new Action(() =>
                                                             {
+                                                                // Text written without a newline replaces the newest
+                                                                // entry joined to it, so a partial line is joined to
+                                                                // what came before it. It is read on the UI thread,
+                                                                // after the changes queued before it.
+                                                                string message1 = this.items[0] + message;
+                                                                items.RemoveAt(0);
+                                                                List<string> messages = new List<string>(message1.Split(new char[] { '\n' },
+                                                                    StringSplitOptions.RemoveEmptyEntries));
+                                                                // Lines are reversed before inserting at index 0 so the
+                                                                // batch keeps its original order with its last line on top.
+                                                                messages.Reverse();
                                                                 // Blank or whitespace-only lines are dropped here,
                                                                 // unlike in WriteLine.
                                                                 foreach (var m in messages.Where(m => m.Trim().Length > 0))

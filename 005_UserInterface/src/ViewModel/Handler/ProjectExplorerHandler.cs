@@ -587,7 +587,7 @@ namespace UserInterface.ViewModel.Handler
         }
 
         /// <summary>
-        /// Each row gets RowNum from 1 to size, with mode DefaultOperationMode and PNet
+        /// Data holds size rows, RowNum 1 to size, each with mode DefaultOperationMode and PNet
         /// DefaultPNet. Header and Units each hold two entries, paired by position.
         /// </summary>
         private OperationalStrategyDocument CreateDefaultOperationalStrategyDocument(int size)
@@ -612,7 +612,8 @@ namespace UserInterface.ViewModel.Handler
                 Units = new List<string>(new[] { "[-]", "[-]" }),
             };
             operationalStrategy.Header.AddRange(new[] { "OpMode", "Pnet_desired" });
-            columns.Clear();
+            operationalStrategy.Header.ForEach(x => operationalStrategy.Data.Columns.Add(x.ToLowerInvariant(), typeof(double)));
+            columns.ForEach(x => operationalStrategy.Data.Rows.Add(x.OperationMode, x.PNet));
 
             return operationalStrategy;
         }
@@ -791,10 +792,11 @@ namespace UserInterface.ViewModel.Handler
 
             // set folder
             Directory.SetCurrentDirectory(projectFolder);
+            try
+            {
+                dialog.ReportProgress(30, "Running...");
+                dialog.CheckPoint();
 
-            dialog.ReportProgress(30, "Running...");
-            dialog.CheckPoint();
-        
                 var process = new Process
                         {
                             StartInfo =
@@ -831,8 +833,6 @@ namespace UserInterface.ViewModel.Handler
 
                 dialog.ReportProgress(95, "Simulation finished");
 
-                // restore current directory
-                Directory.SetCurrentDirectory(currentDirectory);
                 // Only top-level files are removed here; subfolders are left for CreateCleanFolder
                 // on the next run.
                 outputFolder.GetFiles().ToList().ForEach(
@@ -850,6 +850,12 @@ namespace UserInterface.ViewModel.Handler
                     });
             
                 dialog.ReportProgress(100, string.Empty);
+            }
+            finally
+            {
+                // restore current directory, also when the run fails or is aborted
+                Directory.SetCurrentDirectory(currentDirectory);
+            }
 
             GC.Collect();
         }
