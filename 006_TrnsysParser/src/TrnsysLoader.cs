@@ -58,6 +58,9 @@ namespace TrnsysParser
         /// <returns></returns>
         public bool Load(Stream stream)
         {            
+            // Each load starts with no error and no statements.
+            Error = null;
+            Statements = new List<Statement>();
             // Closing the reader also closes the caller's stream.
             StreamReader reader = new StreamReader(stream);
             try
@@ -67,8 +70,6 @@ namespace TrnsysParser
             }
             catch (Exception ex)
             {
-                // Error and Statements are not reset between calls, so a later Load keeps earlier
-                // statements and a previous error.
                 Error = ex;
             }
 

@@ -37,17 +37,19 @@ namespace TrnsysParser
         {
             try
             {
-                StreamWriter writer = new StreamWriter(path);
-                foreach (Statement statement in statements)
+                // The writer is closed also when a statement fails, so the file is not left open.
+                using (StreamWriter writer = new StreamWriter(path))
                 {
-                    // A blank line is written before every unit to separate units in the deck.
-                    if (statement is UnitStatement )
-                        writer.WriteLine();
+                    foreach (Statement statement in statements)
+                    {
+                        // A blank line is written before every unit to separate units in the deck.
+                        if (statement is UnitStatement )
+                            writer.WriteLine();
 
-                    // The deck text of each statement comes only from its ToString.
-                    writer.WriteLine(statement.ToString());
+                        // The deck text of each statement comes only from its ToString.
+                        writer.WriteLine(statement.ToString());
+                    }
                 }
-                writer.Close();
             }
             catch(Exception ex)
             {

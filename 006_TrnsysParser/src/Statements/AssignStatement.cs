@@ -8,9 +8,9 @@ namespace TrnsysParser.Statements
         public AssignStatement(StreamText text)
         {
             var tokens = SplitBySep(text.NextLine());
-            // Strips the first and last characters, on the assumption that the path is quoted. A
-            // quoted path with spaces stays one token because Split rejoins it.
-            Path = tokens[1].Substring(1, tokens[1].Count() - 2);
+            // Strips the quotes around the path, if it has them. A quoted path with spaces stays one
+            // token because Split rejoins it.
+            Path = tokens[1].Trim('"');
             LogicalUnit = ParseInt(tokens[2]);
         }
 
