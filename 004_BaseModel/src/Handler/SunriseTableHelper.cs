@@ -145,7 +145,7 @@ namespace BaseModel.Handler
 		}
 		private static double GetEOT(double n) {
 			var b = GetB(n);
-			return 229.2 * (0.0000075 + 0.001868 * Math.Cos(b) - 0.032077 * Math.Sin(b) - 0.014615 * Math.Cos(b * 2) - 0.04089 * Math.Sin(b * 2));
+			return 229.2 * (0.000075 + 0.001868 * Math.Cos(b) - 0.032077 * Math.Sin(b) - 0.014615 * Math.Cos(b * 2) - 0.04089 * Math.Sin(b * 2));
 		}
 		private static double GetSolarNoon(Angle standarLongitude,Angle longitude,double eot) {
 			return 12 - (standarLongitude.Degrees - longitude.Degrees) / 15 - eot / 60;
