@@ -10,7 +10,7 @@ namespace RentaRa.IO
         {
             // Returns a fresh copy each call, so a caller that sorts or edits its list cannot
             // change the shared order.
-            get { return AttributeInfo.attributes.ToList<string>(); }
+            get { return AttributeInfo.attributes.ToList(); }
         }
 
         /// <summary>

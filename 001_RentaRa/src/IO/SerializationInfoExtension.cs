@@ -52,9 +52,7 @@ namespace RentaRa.IO
             SerializationInfoEnumerator enumerator = info.GetEnumerator();
             while(enumerator.MoveNext())
             {
-                SerializationEntry entry = enumerator.Current;
-
-                list.Add(entry);
+                list.Add(enumerator.Current);
             }
 
             return list;

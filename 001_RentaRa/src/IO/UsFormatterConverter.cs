@@ -28,8 +28,7 @@ namespace RentaRa.IO {
 				return (bool)value;
 			}
 			if (value is string) {
-				var stringValue = value as string;
-				return bool.Parse(stringValue);
+				return bool.Parse((string)value);
 			}
 			throw new NotSupportedException();
 		}
@@ -51,9 +50,8 @@ namespace RentaRa.IO {
 				return new DateTime((long)value);
 			}
 			if (value is string) {
-				var stringValue = value as string;
 				// Dates are parsed in the invariant culture, the one ToString writes them in.
-				return DateTime.Parse(stringValue, CultureInfo.InvariantCulture);
+				return DateTime.Parse((string)value, CultureInfo.InvariantCulture);
 			}
 			throw new NotSupportedException();
 		}

@@ -16,7 +16,7 @@ namespace RentaRa.Structures
 	[Serializable]
 	public partial class Structure : UserControl, IStructure, INotifyPropertyChanged
 	{
-		#region Public Depdency Properties
+		#region Public Dependency Properties
 
 		public static readonly DependencyProperty LabelProperty =
 			DependencyProperty.Register("Label", typeof(string), typeof(Structure), new PropertyMetadata(String.Empty));
@@ -141,7 +141,7 @@ namespace RentaRa.Structures
 		}
 
 		/// <summary>
-		/// True when there are no variables and no child structures.
+		/// True when every variable and child structure is valid.
 		/// </summary>
 		public bool IsValid
 		{
@@ -296,15 +296,15 @@ namespace RentaRa.Structures
 		public Structure(SerializationInfo info, StreamingContext context)
 			: this()
 		{
-			_id = (String)info.GetString("id").Clone();
-			_description = (String)info.GetString("description").Clone();
-			Label = (String)info.GetString("label").Clone();
-			_isVisibleByDefault = (Boolean)info.GetBoolean("visible");
+			_id = info.GetString("id");
+			_description = info.GetString("description");
+			Label = info.GetString("label");
+			_isVisibleByDefault = info.GetBoolean("visible");
 
 			if(info.GetString("imagesource") == String.Empty)
 				_imageSource = null;
 			else
-				_imageSource = (String)info.GetString("imagesource").Clone();
+				_imageSource = info.GetString("imagesource");
 
 			_imageOpacity = info.GetDouble("imageopacity");
 			_imageWidth = info.GetDouble("imagewidth");
@@ -363,9 +363,9 @@ namespace RentaRa.Structures
 
 		public void GetObjectData(SerializationInfo info, StreamingContext context)
 		{
-			info.AddValue("description", (Description.ToString()));
-			info.AddValue("id", (Id.ToString()));
-			info.AddValue("label", (Label.ToString()));
+			info.AddValue("description", Description.ToString());
+			info.AddValue("id", Id.ToString());
+			info.AddValue("label", Label.ToString());
 			info.AddValue("variables", Variables.ToList());
 			info.AddValue("structures", Structures.ToList());
 			info.AddValue("visible", IsVisibleByDefault);
@@ -613,11 +613,11 @@ namespace RentaRa.Structures
 			
 			if(e.NewItems != null)
 			{
-				foreach(IVariable var in e.NewItems)
+				foreach(IVariable variable in e.NewItems)
 				{
-					var.ParentStructure = this;
+					variable.ParentStructure = this;
 
-					VariablesGroup group = Groups.FirstOrDefault(x => x.Id == var.Group);
+					VariablesGroup group = Groups.FirstOrDefault(x => x.Id == variable.Group);
 
 					if(group != null)
 					{
@@ -631,16 +631,16 @@ namespace RentaRa.Structures
 							Children.Items.Add(control);
 						}
 						
-						(control.Content as StackPanel).Children.Add(var as UIElement);
+						(control.Content as StackPanel).Children.Add(variable as UIElement);
 					}
 					else
 					{
 						// An ungrouped variable must be a Control. It gains 30 units of margin on
 						// the left and on the right.
-						Control v = (Control)var;
+						Control v = (Control)variable;
 						v.Margin = new Thickness(v.Margin.Left + 30, v.Margin.Top, v.Margin.Right + 30, v.Margin.Bottom);
 
-						Children.Items.Add(var);
+						Children.Items.Add(variable);
 					}
 				}
 			}
@@ -671,7 +671,7 @@ namespace RentaRa.Structures
 			{
 				foreach(IVariable v in Variables.Where(x => x.VisibilitySource != null && x.IsActive))
 				{
-					hasUpdated = (v.UpdateVisibility()) || hasUpdated;
+					hasUpdated = v.UpdateVisibility() || hasUpdated;
 				}
 			}
 			catch(Exception e)

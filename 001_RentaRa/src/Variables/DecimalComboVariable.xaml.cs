@@ -174,8 +174,7 @@ namespace RentaRa.Variables
             }
             case "valuesource":
             {
-                string cleared;
-                cleared = value.Replace("\n", string.Empty);
+                string cleared = value.Replace("\n", string.Empty);
                 cleared = cleared.Replace("\r", string.Empty);
                 // Parts pair up as value|text, empty ones included; an empty list gives no parts.
                 var multiparts = cleared.Length == 0 ? new string[0] : cleared.Split('|');
@@ -225,8 +224,7 @@ namespace RentaRa.Variables
         /// </summary>
         private static double ParseNumber(string value)
         {
-            var temp = new DecimalComboItem() { Value = value };
-            return temp.Number;
+            return new DecimalComboItem() { Value = value }.Number;
         }
 
         protected override void DescriptionSticker_MouseDown(object sender, MouseButtonEventArgs e)

@@ -22,7 +22,7 @@ namespace RentaRa.Variables
         public DoubleVariable()
         {
             InitializeComponent();
-            InitializeComponent2();
+            InitializeInputBinding();
         }
 
         /// <summary>
@@ -33,7 +33,7 @@ namespace RentaRa.Variables
             : base(info, context)
         {
             InitializeComponent();
-            InitializeComponent2();
+            InitializeInputBinding();
             Scale = info.GetDouble("scale");
             DecimalValue = info.GetDouble("value");
         }
@@ -61,7 +61,7 @@ namespace RentaRa.Variables
         }
 
         /// <summary>
-        /// Runs every rule, including the one added in InitializeComponent2, against the stored
+        /// Runs every rule, including the one added in InitializeInputBinding, against the stored
         /// number; with no rules it is true.
         /// </summary>
         public override bool IsValid
@@ -132,7 +132,7 @@ namespace RentaRa.Variables
         }
         #endregion Methods
 
-        private void InitializeComponent2()
+        private void InitializeInputBinding()
         {
             // InputBinding comes from the XAML, so this must run after InitializeComponent.
             InputBinding.ValidationRules.Add(new DoubleValidationRule(this));

@@ -159,13 +159,12 @@ namespace RentaRa.Variables {
 			using (var bitmap = icon.ToBitmap()) {
 				var hBitmap = bitmap.GetHbitmap();
 				try {
-					var imageSource = Imaging.CreateBitmapSourceFromHBitmap(
+					return Imaging.CreateBitmapSourceFromHBitmap(
 						hBitmap, 
 						IntPtr.Zero, 
 						Int32Rect.Empty,
 						BitmapSizeOptions.FromEmptyOptions()
 					);
-					return imageSource;
 				}
 				finally {
 					FileChooserVariable.DeleteObject(hBitmap);

@@ -27,9 +27,8 @@ namespace RentaRa.Variables {
 		public override bool IsValid {
 			get {
 				// Checks the stored integer against every binding rule, not the text in the box.
-				var res = this.InputBinding.ValidationRules.ToList().
+				return this.InputBinding.ValidationRules.ToList().
 					TrueForAll(x => x.Validate(this.IntValue, CultureInfo.CurrentUICulture).IsValid);
-				return res;
 			}
 		}
 
@@ -61,16 +60,16 @@ namespace RentaRa.Variables {
 
 		public Int32Variable() {
 			this.InitializeComponent();
-			this.InitializeComponent2();
+			this.InitializeInputBinding();
 
 			// Full Int32 range, set only in this constructor.
-			Min = -2147483648;
-			Max = 2147483647;
+			Min = int.MinValue;
+			Max = int.MaxValue;
 		}
 		public Int32Variable(SerializationInfo info, StreamingContext context)
 			: base(info, context) {
 			this.InitializeComponent();
-			this.InitializeComponent2();
+			this.InitializeInputBinding();
 
 			this.Scale = info.GetDouble("scale");
 			this.IntValue = info.GetInt32("value");
@@ -101,7 +100,7 @@ namespace RentaRa.Variables {
 			}
 			return true;
 		}
-		private void InitializeComponent2() {
+		private void InitializeInputBinding() {
 			InputBinding.ValidationRules.Add(new Int32ValidationRule(this));
 			UpdatingPropertyName = "IntValue";
 		}

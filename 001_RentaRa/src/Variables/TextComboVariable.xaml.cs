@@ -20,7 +20,7 @@ namespace RentaRa.Variables
         public TextComboVariable()
         {
             InitializeComponent();
-            InitializeComponent2();
+            InitializeValueSource();
         }
 
         /// <summary>
@@ -31,7 +31,7 @@ namespace RentaRa.Variables
             : base(info, context)
         {
             InitializeComponent();
-            InitializeComponent2();
+            InitializeValueSource();
             SetObjectData("valuesource", info.GetString("valuesource"));
             SetObjectData("value", info.GetString("value"));
         }
@@ -150,9 +150,8 @@ namespace RentaRa.Variables
             {
             case "valuesource":
                 {
-                    string cleared;
                     // Line breaks are dropped so a list written over several lines parses as one.
-                    cleared = value.Replace("\n", string.Empty);
+                    string cleared = value.Replace("\n", string.Empty);
                     cleared = cleared.Replace("\r", string.Empty);
                     // Empty parts are kept, so an item with an empty value or text keeps its pair;
                     // an empty list gives no parts.
@@ -190,7 +189,7 @@ namespace RentaRa.Variables
         }
         #endregion Event Handlers
 
-        private void InitializeComponent2()
+        private void InitializeValueSource()
         {
             // XAML bindings for ValueSource and SelectedValue resolve against this control.
             DataContext = this;

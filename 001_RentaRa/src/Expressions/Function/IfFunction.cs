@@ -55,13 +55,13 @@ namespace RentaRa.Expressions.Function
         /// Extra parameters from the parser are dropped, and only the first three are kept.
         /// </summary>
         public IfFunction(List<IExpression> parameters)
-            : base(FunctionName, parameters.Take<IExpression>(NumberParameters).ToList<IExpression>())
+            : base(FunctionName, parameters.Take(NumberParameters).ToList())
         { 
         }
 
         public override object Clone()
         {
-            return new IfFunction(new List<IExpression>(3){
+            return new IfFunction(new List<IExpression>(NumberParameters){
                 (IExpression)this.Conditional.Clone(),
                 (IExpression)this.TrueValue.Clone(),
                 (IExpression)this.FalseValue.Clone()});

@@ -55,7 +55,7 @@ namespace RentaRa.Expressions.Function
         /// can pass exactly the parameters returned by the parser.
         /// </summary>
         public PowFunction(List<IExpression> parameters)
-            :base(FunctionName, parameters.Take<IExpression>(NumberParameters).ToList<IExpression>())
+            :base(FunctionName, parameters.Take(NumberParameters).ToList())
         {
 
         }
@@ -64,8 +64,8 @@ namespace RentaRa.Expressions.Function
         {
             // Each parameter is deep-cloned. Clone returns object, so the result is cast back to
             // IExpression.
-            List<IExpression> parameters = Parameters.Select<IExpression, object>(x => x.Clone()).Cast<IExpression>().ToList<IExpression>();
-            return new PowFunction(parameters.ToList<IExpression>());
+            List<IExpression> parameters = Parameters.Select(x => x.Clone()).Cast<IExpression>().ToList();
+            return new PowFunction(parameters);
         }
     }
 }

@@ -43,13 +43,13 @@ namespace RentaRa.Expressions.Function
         /// can pass exactly the parameters returned by the parser.
         /// </summary>
         public Round3Function(List<IExpression> parameters)
-            :base(FunctionName, parameters.Take<IExpression>(NumberParameters).ToList<IExpression>())
+            :base(FunctionName, parameters.Take(NumberParameters).ToList())
         {
         }
 
         public override object Clone()
         {
-            return new Round3Function(new List<IExpression>(1) { 
+            return new Round3Function(new List<IExpression>(NumberParameters) { 
                 (IExpression)this.InputValue.Clone()
             });
         }

@@ -89,7 +89,7 @@ namespace RentaRa.Expressions.Function
         #endregion
 
         public Switch3Function(List<IExpression> parameters)
-            : base(FunctionName, parameters.Take<IExpression>(NumberParameters).ToList<IExpression>())
+            : base(FunctionName, parameters.Take(NumberParameters).ToList())
         {
             // A call with fewer than six parameters is rejected here, because the comparisons
             // below index into them. Extra parameters have already been cut off by Take.

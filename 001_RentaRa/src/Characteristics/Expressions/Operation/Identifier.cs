@@ -79,7 +79,7 @@ namespace RentaRa.Characteristics.Expressions.Operation
                     {
                         return double.NaN;
                     }
-                    return (double)i;
+                    return i;
                 }
                 return double.NaN;
             }
@@ -104,8 +104,7 @@ namespace RentaRa.Characteristics.Expressions.Operation
         public bool Contains(Variables.IVariable variable)
         {
             // An unbound identifier never contains any variable.
-            bool value = this.Variable != null && this.Variable.Equals(variable);
-            return value;
+            return this.Variable != null && this.Variable.Equals(variable);
         }
 
         public override bool Equals(object obj)

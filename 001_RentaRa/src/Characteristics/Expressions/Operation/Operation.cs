@@ -22,7 +22,7 @@ namespace RentaRa.Characteristics.Expressions.Operation
         }
 
         /// <summary>
-        /// Calculates Value of Leff Expression + Right
+        /// Calculates Value of Left Expression + Right
         /// </summary>
         public override double Value
         {
@@ -112,7 +112,7 @@ namespace RentaRa.Characteristics.Expressions.Operation
         }
 
         /// <summary>
-        /// Calculates Value of Leff Expression
+        /// Calculates Value of Left Expression
         /// </summary>
         public override double Value
         {
@@ -179,7 +179,7 @@ namespace RentaRa.Characteristics.Expressions.Operation
             }
         }
         /// <summary>
-        /// Calculates Value of Leff Expression / Right
+        /// Calculates Value of Left Expression / Right
         /// </summary>
         public override double Value
         {
@@ -265,7 +265,7 @@ namespace RentaRa.Characteristics.Expressions.Operation
         }
 
         /// <summary>
-        /// Calculates Value of Leff Expression == Right
+        /// Calculates Value of Left Expression == Right
         /// </summary>
         public override double Value
         {
@@ -328,7 +328,7 @@ namespace RentaRa.Characteristics.Expressions.Operation
         }
 
         /// <summary>
-        /// Calculates Value of Leff Expression >= Right
+        /// Calculates Value of Left Expression >= Right
         /// </summary>
         public override double Value
         {
@@ -390,7 +390,7 @@ namespace RentaRa.Characteristics.Expressions.Operation
         }
 
         /// <summary>
-        /// Calculates Value of Leff Expression > Right
+        /// Calculates Value of Left Expression > Right
         /// </summary>
         public override double Value
         {
@@ -448,7 +448,7 @@ namespace RentaRa.Characteristics.Expressions.Operation
         }
 
         /// <summary>
-        /// Calculates Value of Leff Expression &lt;= Right
+        /// Calculates Value of Left Expression &lt;= Right
         /// </summary>
         public override double Value
         {
@@ -506,7 +506,7 @@ namespace RentaRa.Characteristics.Expressions.Operation
         }
 
         /// <summary>
-        /// Calculates Value of Leff Expression &lt; Right
+        /// Calculates Value of Left Expression &lt; Right
         /// </summary>
         public override double Value
         {
@@ -564,7 +564,7 @@ namespace RentaRa.Characteristics.Expressions.Operation
         }
 
         /// <summary>
-        /// Calculates Value of Leff Expression * Right
+        /// Calculates Value of Left Expression * Right
         /// </summary>
         public override double Value
         {
@@ -642,7 +642,7 @@ namespace RentaRa.Characteristics.Expressions.Operation
         }
 
         /// <summary>
-        /// Calculates Value of Leff Expression or Right
+        /// Calculates Value of Left Expression or Right
         /// </summary>
         public override double Value
         {
@@ -704,7 +704,7 @@ namespace RentaRa.Characteristics.Expressions.Operation
         }
 
         /// <summary>
-        /// Calculates Value of Leff Expression - Right
+        /// Calculates Value of Left Expression - Right
         /// </summary>
         public override double Value
         {
