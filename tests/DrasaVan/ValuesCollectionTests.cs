@@ -36,7 +36,7 @@ namespace Tests.DrasaVan
         [Fact]
         public void CopyKeepsTheIntervalAndZeroesTheRest()
         {
-            var copy = Numbers(1, 2, 3, 4, 5).CopyAndSetZeroOutsizeInterval(1, 3);
+            var copy = Numbers(1, 2, 3, 4, 5).CopyAndSetZeroOutsideInterval(1, 3);
             Assert.Equal(Numbers(0, 2, 3, 0, 0), copy);
             Assert.NotEqual(Numbers(0, 2, 3, 0), copy);
             Assert.False(copy.Equals("not a collection"));

@@ -153,7 +153,7 @@ namespace DrasaVan.Collections
         /// </summary>
         /// <param name="indexLeft">Left index</param>
         /// <param name="indexRight">Right index</param>
-        public ValuesCollection CopyAndSetZeroOutsizeInterval(int indexLeft, int indexRight)
+        public ValuesCollection CopyAndSetZeroOutsideInterval(int indexLeft, int indexRight)
         {
             // Indexes act as a half-open range [indexLeft, indexRight). Example: size 5, left 1,
             // right 3 keeps items 1 and 2 and zeroes 0, 3 and 4.
@@ -221,7 +221,6 @@ namespace DrasaVan.Collections
         /// </summary>
         public string FindUnit()
         {
-            string res = string.Empty;
             foreach (IValue item in this)
             {
                 // Bad samples are skipped because their unit is not relied on; an empty or all-bad
@@ -231,7 +230,7 @@ namespace DrasaVan.Collections
                     return item.Unit;
                 }
             }
-            return res;
+            return string.Empty;
         }
 
         /// <summary>

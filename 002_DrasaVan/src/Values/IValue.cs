@@ -1,5 +1,4 @@
 using System;
-using DrasaVan.Values;
 
 namespace DrasaVan.Values
 {

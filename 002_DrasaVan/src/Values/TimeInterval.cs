@@ -66,12 +66,11 @@ namespace DrasaVan.Values
         public IList<long> CreateTimeList(int period)
         {
             IList<long> lista = new List<long>();
-            // Seconds to ticks: 1 s = 10,000,000 ticks. Example: a 60 s period gives 600,000,000.
-            long incremento = (long)(period) * 10000000;
+            // Seconds to ticks. Example: a 60 s period gives 600,000,000.
+            long incremento = period * TimeSpan.TicksPerSecond;
 
-            long actual, fin;
-            actual = this.Start.Ticks;
-            fin = this.End.Ticks;
+            long actual = this.Start.Ticks;
+            long fin = this.End.Ticks;
             // Both ends are included when they fall on the step. Example: 0 to 120 s every 60 s
             // gives three entries; a period of zero or less never ends this loop.
             while (actual <= fin)
