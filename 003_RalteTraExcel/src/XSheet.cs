@@ -256,12 +256,11 @@ namespace RalteTra.Excel
                     // of 100 single-cell calls.
                     var _info = new XArrayInfo(info.Name, info.Row, info.Column + BlockSize*i, XOrientation.Horizontal);
                     Excel.Range range = sheet[_info.Range(), _info.ToRange(BlockSize)];
-                    dynamic value = range.Value;
-                    var valueArray = (object[,]) value;
+                    var valueArray = (object[,]) range.Value;
                     for (var j = 1; j <= BlockSize; j++)
                     {
-                        var index = valueArray[1, j];
-                        if (index != null)
+                        var cell = valueArray[1, j];
+                        if (cell != null)
                             continue;
                         // Converts the first empty cell's position into a count of filled cells
                         // before it, measured from the array's start. Example: start column 3,
@@ -295,12 +294,11 @@ namespace RalteTra.Excel
                     // without changing the stored info.
                     var _info = new XArrayInfo(info.Name, info.Row + BlockSize*i, info.Column, XOrientation.Vertical);
                     Excel.Range range = sheet[_info.Range(), _info.ToRange(BlockSize)];
-                    dynamic value = range.Value;
-                    var valueArray = (object[,]) value;
+                    var valueArray = (object[,]) range.Value;
                     for (var j = 1; j <= BlockSize; j++)
                     {
-                        var index = valueArray[j, 1];
-                        if (index != null)
+                        var cell = valueArray[j, 1];
+                        if (cell != null)
                             continue;
                         // Mirror of the horizontal count along rows. Example: start row 10 with
                         // the first empty cell at row 12 gives (10 + 3 - 1) - 10 = 2.
@@ -399,20 +397,17 @@ namespace RalteTra.Excel
                 if (info == null)
                     return null;
                 Excel.Range range = sheet[info.Range(), info.ToRange(size)];
-                dynamic value = range.Value;
-                var valueArray = (object[,]) value;
+                var valueArray = (object[,]) range.Value;
                 if (info.Orientation == XOrientation.Vertical)
                     for (var i = 1; i <= size; i++)
                     {
                         // Range.Value arrays are 1-based, so index 1 is the array's first cell.
-                        object data = valueArray[i, 1];
-                        AddData(format, result, data);
+                        AddData(format, result, valueArray[i, 1]);
                     }
                 else
                     for (var j = 1; j <= size; j++)
                     {
-                        object data = valueArray[1, j];
-                        AddData(format, result, data);
+                        AddData(format, result, valueArray[1, j]);
                     }
             }
             catch (COMException ex)
@@ -438,19 +433,16 @@ namespace RalteTra.Excel
                 if (info == null)
                     return null;
                 Excel.Range range = sheet[info.Range(), info.ToRange(size)];
-                dynamic value = range.Value;
-                var valueArray = (object[,]) value;
+                var valueArray = (object[,]) range.Value;
                 if (info.Orientation == XOrientation.Vertical)
                     for (var i = 1; i <= size; i++)
                     {
-                        object data = valueArray[i, 1];
-                        AddDecimalValue(result, data);
+                        AddDecimalValue(result, valueArray[i, 1]);
                     }
                 else
                     for (var j = 1; j <= size; j++)
                     {
-                        object data = valueArray[1, j];
-                        AddDecimalValue(result, data);
+                        AddDecimalValue(result, valueArray[1, j]);
                     }
             }
             catch (COMException ex)
@@ -463,9 +455,8 @@ namespace RalteTra.Excel
 
         public List<int> ReadListInt(string key, int size)
         {
-            var temporal = ReadArray<double>(key, size);
             // Same truncation as ReadInt, applied to each item.
-            return temporal.Select(x => (int) x).ToList();
+            return ReadArray<double>(key, size).Select(x => (int) x).ToList();
         }
 
         /// <summary>
@@ -484,19 +475,16 @@ namespace RalteTra.Excel
                 if (info == null)
                     return null;
                 Excel.Range range = sheet[info.Range(), info.ToRange(size)];
-                dynamic value = range.Value;
-                var valueArray = (object[,]) value;
+                var valueArray = (object[,]) range.Value;
                 if (info.Orientation == XOrientation.Vertical)
                     for (var i = 1; i <= size; i++)
                     {
-                        object data = valueArray[i, 1];
-                        AddIStringValue(result, data);
+                        AddIStringValue(result, valueArray[i, 1]);
                     }
                 else
                     for (var j = 1; j <= size; j++)
                     {
-                        object data = valueArray[1, j];
-                        AddIStringValue(result, data);
+                        AddIStringValue(result, valueArray[1, j]);
                     }
             }
             catch (COMException ex)
@@ -517,19 +505,16 @@ namespace RalteTra.Excel
                 if (info == null)
                     return null;
                 Excel.Range range = sheet[info.Range(), info.ToRange(size)];
-                dynamic value = range.Value;
-                var valueArray = (object[,]) value;
+                var valueArray = (object[,]) range.Value;
                 if (info.Orientation == XOrientation.Vertical)
                     for (var i = 1; i <= size; i++)
                     {
-                        object data = valueArray[i, 1];
-                        AddIValue(result, data);
+                        AddIValue(result, valueArray[i, 1]);
                     }
                 else
                     for (var j = 1; j <= size; j++)
                     {
-                        object data = valueArray[1, j];
-                        AddIValue(result, data);
+                        AddIValue(result, valueArray[1, j]);
                     }
             }
             catch (COMException ex)
@@ -556,8 +541,7 @@ namespace RalteTra.Excel
                 InitializeSheet();
                 var info = GetArrayInfo(key);
                 Excel.Range range = sheet[info.Range(), info.ToRange(size)];
-                dynamic value = range.Value;
-                var valueArray = (object[,]) value;
+                var valueArray = (object[,]) range.Value;
                 // An empty cell reads as an empty string.
                 if (info.Orientation == XOrientation.Vertical)
                     for (var i = 1; i <= size; i++)
@@ -598,8 +582,7 @@ namespace RalteTra.Excel
                 InitializeSheet();
                 var info = MatrixInfo(key);
                 Excel.Range range = sheet[info.Range(), info.ToRange(numRows, numColumns)];
-                dynamic value = range.Value;
-                var valueArray = (object[,]) value;
+                var valueArray = (object[,]) range.Value;
 
                 for (var i = 1; i <= numRows; i++)
                 {
@@ -649,8 +632,7 @@ namespace RalteTra.Excel
                 InitializeSheet();
                 var info = MatrixInfo(key);
                 Excel.Range range = sheet[info.Range(), info.ToRange(numRows, numColumns)];
-                dynamic value = range.Value;
-                var valueArray = (object[,]) value;
+                var valueArray = (object[,]) range.Value;
                 for (var i = 1; i <= numRows; i++)
                 {
                     result.Add(new List<string>(numColumns));
@@ -791,8 +773,7 @@ namespace RalteTra.Excel
                 InitializeSheet();
                 var info = GetArrayInfo(key);
                 Excel.Range range = sheet[info.Range(), info.ToRange(size)];
-                dynamic value = range.Value;
-                var valueArray = (object[,]) value;
+                var valueArray = (object[,]) range.Value;
                 if (info.Orientation == XOrientation.Vertical)
                     for (var i = 1; i <= size; i++)
                     {
@@ -825,8 +806,7 @@ namespace RalteTra.Excel
             {
                 InitializeSheet();
                 Excel.Range range = GetRange(key);
-                dynamic value = range.Value;
-                return value;
+                return range.Value;
             }
             catch (COMException ex)
             {
@@ -843,8 +823,7 @@ namespace RalteTra.Excel
                 InitializeSheet();
                 var info = MatrixInfo(key);
                 Excel.Range range = sheet[info.Range(), info.ToRange(numRows, numColumns)];
-                dynamic value = range.Value;
-                var valueArray = (object[,]) value;
+                var valueArray = (object[,]) range.Value;
                 for (var i = 1; i <= numRows; i++)
                 {
                     result.Add(new List<T>(numColumns));
@@ -915,7 +894,7 @@ namespace RalteTra.Excel
         public void Write(string key, IEnumerable<double?> collection)
         {
             var list = collection.ToList();
-            var size = list.Count();
+            var size = list.Count;
             var info = GetArrayInfo(key);
             // An unknown key returns before Excel is touched, with no error.
             if (info == null)
@@ -926,10 +905,10 @@ namespace RalteTra.Excel
                 array = new object[size, 1];
                 Parallel.For(0, size, index =>
                 {
-                    var dateTime = list[index];
+                    var number = list[index];
                     // A null entry leaves the cell empty. Non-null entries are written as doubles
                     // with the decimal format.
-                    array[index, 0] = dateTime != null ? (object) list[index].Value : null;
+                    array[index, 0] = number != null ? (object) number.Value : null;
                 });
             }
             else
@@ -937,8 +916,8 @@ namespace RalteTra.Excel
                 array = new object[1, size];
                 Parallel.For(0, size, index =>
                 {
-                    var dateTime = list[index];
-                    array[0, index] = dateTime != null ? (object) list[index].Value : null;
+                    var number = list[index];
+                    array[0, index] = number != null ? (object) number.Value : null;
                 });
             }
             try
@@ -1052,23 +1031,19 @@ namespace RalteTra.Excel
                 // good write their StateInfo text.
                 if (list[0] is IDecimalValue)
                 {
-                    var temporalList = list.Select(x => (double) x.Value).ToList();
-                    WriteArray(key, temporalList, DecimalCellFormat, isSafe, offset);
+                    WriteArray(key, list.Select(x => (double) x.Value).ToList(), DecimalCellFormat, isSafe, offset);
                 }
                 else if (list[0] is IStringValue)
                 {
-                    var temporalList = list.Select(x => (string) x.Value).ToList();
-                    WriteArray(key, temporalList, GeneralCellFormat, isSafe, offset);
+                    WriteArray(key, list.Select(x => (string) x.Value).ToList(), GeneralCellFormat, isSafe, offset);
                 }
                 else if (list[0] is IBoolValue)
                 {
-                    var temporalList = list.Select(x => (bool) x.Value).ToList();
-                    WriteArray(key, temporalList, GeneralCellFormat, isSafe, offset);
+                    WriteArray(key, list.Select(x => (bool) x.Value).ToList(), GeneralCellFormat, isSafe, offset);
                 }
                 else
                 {
-                    var temporalList = list.Select(x => x.StateInfo).ToList();
-                    WriteArray(key, temporalList, GeneralCellFormat, isSafe, offset);
+                    WriteArray(key, list.Select(x => x.StateInfo).ToList(), GeneralCellFormat, isSafe, offset);
                 }
                 // Runs are written back to back. Example: runs of 3 and 2 items write the second
                 // run starting 3 cells after the key.
@@ -1078,7 +1053,7 @@ namespace RalteTra.Excel
 
         private void WriteArray<T>(string key, List<T> collection, string format, bool isSafe = false, int offset = 0)
         {
-            var size = collection.Count();
+            var size = collection.Count;
             var info = GetArrayInfo(key);
             // A key that is not registered writes nothing and raises no error.
             if (info == null)
