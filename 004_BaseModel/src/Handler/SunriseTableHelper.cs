@@ -14,12 +14,12 @@ namespace BaseModel.Handler
 		/// </summary>
 		public static DataTable GetSummaryOfDailyResult(this DataTable source) {
 			var dt  = new DataTable();
-			dt.Columns.Add("solarday",typeof(double));
-			dt.Columns.Add("sunrise",typeof(double));
-			dt.Columns.Add("dni",typeof(double));
-			dt.Columns.Add("pnet",typeof(double));
-			dt.Columns.Add("sf_dumped",typeof(double));
-			var column = dt.Columns.Add("rownum",typeof(int));
+			dt.Columns.Add(TableHelper.SolarDayColumnName,typeof(double));
+			dt.Columns.Add(TableHelper.SunriseColumnName,typeof(double));
+			dt.Columns.Add(TableHelper.DniColumnName,typeof(double));
+			dt.Columns.Add(TableHelper.PNetColumnName,typeof(double));
+			dt.Columns.Add(TableHelper.SfDumpedColumnName,typeof(double));
+			var column = dt.Columns.Add(TableHelper.RowNumColumnName,typeof(int));
 			column.AutoIncrement = true;
 			column.AutoIncrementSeed = 1;
 			column.AutoIncrementStep = 1;
@@ -31,7 +31,7 @@ namespace BaseModel.Handler
 				table.Columns.Add(TableHelper.SolarDayColumnName,typeof(double));
 				// Order matters here. Sunrise and solar day both read the standard time, and the
 				// solar day also reads the sunrise, so each must be filled before the next.
-				table.FillTStandarTime();
+				table.FillStandardTime();
 				table.FillSunrise();
 				table.FillSolarDay();
 
@@ -99,9 +99,9 @@ namespace BaseModel.Handler
 			var index_doy = table.Columns.IndexOf(TableHelper.DayOfYearColumnName);
 			var index_sunrise = table.Columns.IndexOf(TableHelper.SunriseColumnName);
 			var latitude = Angle.GetDegrees(32.95);
-			var standarLongitude = Angle.GetDegrees(112.95);
-			var longitude = Angle.Zero;
-			longitude.Degrees = 120;
+			var longitude = Angle.GetDegrees(112.95);
+			var standarLongitude = Angle.Zero;
+			standarLongitude.Degrees = 120;
 			var cache = new Dictionary<int,double>();
 			foreach(var row in table.Rows.Cast<DataRow>()) {
 				var dayOfYear = (double)row[index_doy];
@@ -110,7 +110,7 @@ namespace BaseModel.Handler
 				if(!cache.TryGetValue((int)day,out sunrise)) {
 					var eot = GetEOT(day);
 					var declination = GetDeclination(day);
-					var solarNoon = GetSolarNoon(longitude,standarLongitude,eot);
+					var solarNoon = GetSolarNoon(standarLongitude,longitude,eot);
 					var dshour = GetDayLightHours(latitude,declination);
 					// Rounded to 2 decimals, so time comparisons use this coarser value.
 					sunrise = Math.Round(GetSunrise(solarNoon,dshour),2);
@@ -120,14 +120,13 @@ namespace BaseModel.Handler
 			}
 			cache.Clear();
 		}
-		private static void FillTStandarTime(this DataTable table) {
+		private static void FillStandardTime(this DataTable table) {
 			var index_time = table.Columns.IndexOf(TableHelper.ResultTimeColumnName);
 			var index_standarttime = table.Columns.IndexOf(TableHelper.StandarTimeColumnName);
 			foreach(var row in table.Rows.Cast<DataRow>()) {
 				var time = (double)row[index_time];
 				// Folds elapsed hours into an hour of the day. Example: 30.5 gives 6.5.
-				var doTime = time % 24;
-				row[index_standarttime] = doTime;
+				row[index_standarttime] = time % 24;
 			}
 		}
 		private static double GetB(double n) {
