@@ -75,7 +75,7 @@ namespace Trncore
 
             var weather = ProjectReader.LoadWeather(Input(assigns, WeatherUnit, folder));
             var weatherTime = TableHelper.GetColumn(weather.Data, TableHelper.ResultTimeColumnName);
-            var strategy = ProjectReader.LoadOperationalStatregy(Input(assigns, StrategyUnit, folder),
+            var strategy = ProjectReader.LoadOperationalStrategy(Input(assigns, StrategyUnit, folder),
                 TableHelper.GetColumn(weather.Data, TableHelper.DayOfYearColumnName));
 
             double capacity = SaltMass * Cp * (constants["T_hot_tank_0"] - constants["T_cold_tank_0"]) / 3.6e6;

@@ -39,7 +39,7 @@ namespace Tests.BaseModel
                 Assert.Equal(new[] { 131.0104, 131.5, 132 }, dayofyear);
                 Assert.Equal(3200.5, (double)weather.Data.Rows[1]["dni"]);
 
-                var strategy = ProjectReader.LoadOperationalStatregy(folder.File("strategy.csv", Strategy), dayofyear);
+                var strategy = ProjectReader.LoadOperationalStrategy(folder.File("strategy.csv", Strategy), dayofyear);
                 Assert.Equal("strategy.csv", strategy.FileName);
                 Assert.Equal(new[] { 131.0104, 131.5 }, TableHelper.GetColumn(strategy.Data, "dayofyear"));
                 Assert.True(strategy.Data.Columns["dayofyear"].ReadOnly);
@@ -65,9 +65,9 @@ namespace Tests.BaseModel
                 Assert.Contains("dayofyear", noDay.Message);
                 var badNumber = Assert.Throws<FormatException>(() => ProjectReader.LoadWeather(folder.File("c.csv", "dayofyear", "[-]", "x")));
                 Assert.Contains("line 3", badNumber.Message);
-                var noMode = Assert.Throws<FormatException>(() => ProjectReader.LoadOperationalStatregy(folder.File("d.csv", "pnet_desired", "[-]", "1"), new List<double> { 1 }));
+                var noMode = Assert.Throws<FormatException>(() => ProjectReader.LoadOperationalStrategy(folder.File("d.csv", "pnet_desired", "[-]", "1"), new List<double> { 1 }));
                 Assert.Contains("opmode", noMode.Message);
-                var tooLong = Assert.Throws<FormatException>(() => ProjectReader.LoadOperationalStatregy(folder.File("e.csv", Strategy), new List<double> { 1 }));
+                var tooLong = Assert.Throws<FormatException>(() => ProjectReader.LoadOperationalStrategy(folder.File("e.csv", Strategy), new List<double> { 1 }));
                 Assert.Contains("more than the 1 rows of the weather", tooLong.Message);
             }
         }
@@ -151,7 +151,7 @@ namespace Tests.BaseModel
                     Path = Path.Combine(folder.Path, "plant.zip"),
                     Weather = weather,
                     WeatherFileName = "w.csv",
-                    OperationalStrategy = ProjectReader.LoadOperationalStatregy(folder.File("s.csv", Strategy), dayofyear),
+                    OperationalStrategy = ProjectReader.LoadOperationalStrategy(folder.File("s.csv", Strategy), dayofyear),
                     OperationalStrategyFileName = "s.csv",
                     Result = result
                 };

@@ -44,7 +44,7 @@ namespace Tests.Simulation
         private static Tuple<int, string> Run(TempFolder folder, double dniScale, bool writeWeather = true)
         {
             var weather = ProjectReader.LoadWeather(folder.File("weather.csv", Weather(dniScale)));
-            var strategy = ProjectReader.LoadOperationalStatregy(folder.File("strategy.csv", Strategy),
+            var strategy = ProjectReader.LoadOperationalStrategy(folder.File("strategy.csv", Strategy),
                 TableHelper.GetColumn(weather.Data, "dayofyear"));
 
             var deck = new Deck(Path.Combine(ProgramFolder, "Plant", "model.dck"));

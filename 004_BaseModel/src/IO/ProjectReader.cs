@@ -126,7 +126,7 @@ namespace BaseModel.IO
         /// Reads an operational strategy file ("opmode" and "pnet_desired" columns, one row a
         /// weather row) and puts the weather's day of year, read-only, beside its rows.
         /// </summary>
-        public static OperationalStrategyDocument LoadOperationalStatregy(string path, List<double> dayofyear)
+        public static OperationalStrategyDocument LoadOperationalStrategy(string path, List<double> dayofyear)
         {
             var document = new OperationalStrategyDocument
             {

@@ -33,18 +33,18 @@ namespace UserInterface.View
         public override ValidationResult Validate(object value, CultureInfo cultureInfo)
         {
             // The binding's culture is used, so decimal separators follow the user's locale.
-            double? weight = DrasaVan.Converters.Converter.ToDoubleOrNull(value, cultureInfo.NumberFormat);
+            double? number = DrasaVan.Converters.Converter.ToDoubleOrNull(value, cultureInfo.NumberFormat);
 
             // A value that does not parse as a number passes this rule; only numbers outside the
             // range fail.
-            if (weight.HasValue)
+            if (number.HasValue)
             {
-                if (weight.Value < Minimum)
+                if (number.Value < Minimum)
                 {
                     return new ValidationResult(false, "The value is less than the minimum");
                 }
 
-                if (weight.Value > Maximum)
+                if (number.Value > Maximum)
                 {
                     return new ValidationResult(false, "The value is greater than the maximum");
                 }

@@ -20,9 +20,7 @@ namespace UserInterface.ViewModel
                 // Created on first access and cached in Commands. The parameter is ignored, and
                 // the dialog only closes.
                 if (!Commands.Contains("CloseCommand"))
-                    Commands.Add("CloseCommand", new Action<object>(
-                         param => view.Close()
-                    ));
+                    Commands.Add("CloseCommand", param => view.Close());
 
                 return Commands["CloseCommand"];
             }

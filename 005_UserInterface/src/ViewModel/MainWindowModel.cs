@@ -94,27 +94,19 @@ namespace UserInterface.ViewModel
         /// </summary>
         public void UpdateDocuments()
         {
-            var tmpList = Documents.Where(x => x.State == PanelViewState.Hidden).ToList();
-            tmpList.ForEach(x => { Documents.Remove(x); HiddenDocuments.Add(x); });
-            tmpList.Clear();
-            tmpList = null;
+            Documents.Where(x => x.State == PanelViewState.Hidden).ToList()
+                .ForEach(x => { Documents.Remove(x); HiddenDocuments.Add(x); });
 
-            var tmpList2 = HiddenDocuments.Where(x => x.State == PanelViewState.Document).ToList();
-            tmpList2.ForEach(x => { Documents.Add(x); HiddenDocuments.Remove(x); });
-            tmpList2.Clear();
-            tmpList2 = null;
+            HiddenDocuments.Where(x => x.State == PanelViewState.Document).ToList()
+                .ForEach(x => { Documents.Add(x); HiddenDocuments.Remove(x); });
 
             // The closed-pane passes run after the moves, so a pane found in either list is
             // disposed exactly once.
-            var tmpList3 = Documents.Where(x => x.State == PanelViewState.Closed).ToList();
-            tmpList3.ForEach(x => { if (x is IDisposable) ((IDisposable)x).Dispose(); Documents.Remove(x); });
-            tmpList3.Clear();
-            tmpList3 = null;
+            Documents.Where(x => x.State == PanelViewState.Closed).ToList()
+                .ForEach(x => { if (x is IDisposable) ((IDisposable)x).Dispose(); Documents.Remove(x); });
 
-            var tmpList4 = HiddenDocuments.Where(x => x.State == PanelViewState.Closed).ToList();
-            tmpList4.ForEach(x => { if (x is IDisposable) ((IDisposable)x).Dispose(); HiddenDocuments.Remove(x); });
-            tmpList4.Clear();
-            tmpList4 = null;
+            HiddenDocuments.Where(x => x.State == PanelViewState.Closed).ToList()
+                .ForEach(x => { if (x is IDisposable) ((IDisposable)x).Dispose(); HiddenDocuments.Remove(x); });
         }
 
         #endregion
@@ -1246,19 +1238,16 @@ namespace UserInterface.ViewModel
             {
                 #region Any attached DataContext calls to CloseCommand
 
-                var fEle = document as FrameworkElement;
-                if (fEle != null)
+                var element = document as FrameworkElement;
+                if (element != null)
                 {
-                    var fDataCtx = fEle.DataContext;
-
-                    var pDataCtx = fDataCtx as IPaneModel;
-                    if (pDataCtx != null)
+                    var model = element.DataContext as IPaneModel;
+                    if (model != null)
                     {
                         // Run returns false when the model has no CloseCommand or did not execute
                         // it. The pane is still reconciled by its current State, and only a trace
                         // line records the miss.
-                        var exec = pDataCtx.Commands.Run("CloseCommand", null);
-                        if (!exec)
+                        if (!model.Commands.Run("CloseCommand", null))
                             Trace.WriteLine("CloseCommand not executed in " + document.Title);
                     }
                 }

@@ -41,9 +41,9 @@ namespace UserInterface.ViewModel
                                                                 // entry joined to it, so a partial line is joined to
                                                                 // what came before it. It is read on the UI thread,
                                                                 // after the changes queued before it.
-                                                                string message1 = this.items[0] + message;
+                                                                string joined = this.items[0] + message;
                                                                 items.RemoveAt(0);
-                                                                List<string> messages = new List<string>(message1.Split(new char[] { '\n' },
+                                                                List<string> messages = new List<string>(joined.Split(new char[] { '\n' },
                                                                     StringSplitOptions.RemoveEmptyEntries));
                                                                 // Lines are reversed before inserting at index 0 so the
                                                                 // batch keeps its original order with its last line on top.

@@ -53,7 +53,7 @@ namespace UserInterface.ViewModel
                 {
                     // The command parameter chooses the dialog: "weather" or
                     // "operationalStrategy"; any other value does nothing.
-                    Commands.Add("OpenFileCommand", new Action<object>(param => { OpenFile(param.ToString()); }));
+                    Commands.Add("OpenFileCommand", param => OpenFile(param.ToString()));
                 }
                 return Commands["OpenFileCommand"];
             }
@@ -276,8 +276,8 @@ namespace UserInterface.ViewModel
                 // as not loaded.
                 if (WeatherDocument != null)
                 {
-                    List<double> dayofyear = TableHelper.GetColumn(WeatherDocument.Data, "dayofyear");
-                    OperationalStrategyDocument = ProjectReader.LoadOperationalStatregy(OperationalStrategyPath, dayofyear);
+                    List<double> dayofyear = TableHelper.GetColumn(WeatherDocument.Data, TableHelper.DayOfYearColumnName);
+                    OperationalStrategyDocument = ProjectReader.LoadOperationalStrategy(OperationalStrategyPath, dayofyear);
                     if (OperationalStrategyDocument != null)
                     {
                         OperationalStrategyResult = "The document was loaded";

@@ -20,7 +20,7 @@ namespace UserInterface.ViewModel
             {
                 if (!Commands.Contains("CloseCommand"))
                 {
-                    Commands.Add("CloseCommand", new System.Action<object>(param => { Close(); }));
+                    Commands.Add("CloseCommand", param => Close());
                 }
                 return Commands["CloseCommand"];
             }

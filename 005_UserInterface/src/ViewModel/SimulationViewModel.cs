@@ -16,7 +16,7 @@ namespace UserInterface.ViewModel
                 if (!Commands.Contains("CloseCommand"))
                 {
                     // Closing only hides the pane so it can be shown again later.
-                    Commands.Add("CloseCommand", new Action<object>(param => { View.State = PanelViewState.Hidden; }));
+                    Commands.Add("CloseCommand", param => View.State = PanelViewState.Hidden);
                 }
                 return Commands["CloseCommand"];
             }

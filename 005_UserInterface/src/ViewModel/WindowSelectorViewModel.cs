@@ -26,9 +26,7 @@ namespace UserInterface.ViewModel
                 // command. A parameter of "Select" opens the picked window; any other value only
                 // closes the dialog.
                 if (!Commands.Contains("CloseCommand"))
-                    Commands.Add("CloseCommand", new Action<object>(
-                         (param) => Close(param.ToString() == "Select")
-                    ));
+                    Commands.Add("CloseCommand", param => Close(param.ToString() == "Select"));
 
                 return Commands["CloseCommand"];
             }

@@ -321,18 +321,16 @@ namespace UserInterface.ViewModel.Handler
             }
             // The time stamp to the second keeps each opened copy separate, for example
             // "main-24-03-05-14-30-12.csv".
-            var fullPath = "" + Path.GetTempPath() + fileName + "-" + dateTime + ".csv";
+            var fullPath = Path.GetTempPath() + fileName + "-" + dateTime + ".csv";
 
             ProjectWriter.SaveOutputDocument(fullPath, clonedDocument);
             Trace.WriteLine("Saved output file in \"" + fullPath + "\"");
 
             Trace.WriteLine("Launched open file...");
 
-           
-                // Process.Start with a file path opens it in the program the shell associates with
-                // .csv.
-                Process.Start(new ProcessStartInfo(fullPath) { UseShellExecute = true });
-           
+            // Process.Start with a file path opens it in the program the shell associates with
+            // .csv.
+            Process.Start(new ProcessStartInfo(fullPath) { UseShellExecute = true });
 
             Trace.WriteLine(string.Format("Showed file in \"{0}\"", fullPath));
         }
@@ -437,7 +435,7 @@ namespace UserInterface.ViewModel.Handler
             }
 
             // owner of the project
-            selPrj.Info.First(x => x.Name.Equals("Author")).Value =
+            selPrj.Info.First(x => x.Name.Equals(ProjectDocument.AuthorItem)).Value =
                 WindowsIdentity.GetCurrent().Name;
 
             var writer = new ProjectWriter();
@@ -490,8 +488,8 @@ namespace UserInterface.ViewModel.Handler
             var tab = new OutputTableDataControl(summaryOfDailyResult)
                 {
                     Title = "Summary of daily result",
-                    IconSource = ((ImageSource) ImageConverter.ToImageSourceFromResource(
-                        "ApplicationResources", "Resources/summary_result_22.png")).Resize(20, 20)
+                    IconSource = ImageConverter.ToImageSourceFromResource(
+                        "ApplicationResources", "Resources/summary_result_22.png").Resize(20, 20)
                 };
 
             Model.Documents.Add(tab);
@@ -506,8 +504,8 @@ namespace UserInterface.ViewModel.Handler
             var tab = new OutputTableDataControl(output)
             {
                 Title = output.NodeText,
-                IconSource = ((ImageSource) ImageConverter.ToImageSourceFromResource(
-                    "ApplicationResources", "Resources/out_22.png")).Resize(20, 20)
+                IconSource = ImageConverter.ToImageSourceFromResource(
+                    "ApplicationResources", "Resources/out_22.png").Resize(20, 20)
             };
 
             Model.Documents.Add(tab);
@@ -520,7 +518,7 @@ namespace UserInterface.ViewModel.Handler
             // The stamp here has only the date, so viewing twice on the same day writes to the
             // same file name.
             var dateTime = DateTime.Now.ToString("yy-MM-dd");
-            var fullPath = "" + Path.GetTempPath() + "operational_strategy" + "-" + dateTime + ".csv";
+            var fullPath = Path.GetTempPath() + "operational_strategy" + "-" + dateTime + ".csv";
 
             var operationalStrategy = Model.ProjectExplorerSelectedItem as OperationalStrategyDocument;
             ProjectWriter.SaveOperationalStrategy(fullPath, operationalStrategy);
@@ -529,17 +527,15 @@ namespace UserInterface.ViewModel.Handler
                                                       fullPath));
             Trace.WriteLine("Launched open file...");
 
-                Process.Start(new ProcessStartInfo(fullPath) { UseShellExecute = true });
-
+            Process.Start(new ProcessStartInfo(fullPath) { UseShellExecute = true });
 
             Trace.WriteLine(string.Format("Showed file in \"{0}\"", fullPath));
         }
 
         public void ViewWeather()
         {
-           
             var dateTime = DateTime.Now.ToString("yy-MM-dd-HH-mm-ss");
-            var fullPath = "" + Path.GetTempPath() + "weather" + "-" + dateTime + ".csv";
+            var fullPath = Path.GetTempPath() + "weather" + "-" + dateTime + ".csv";
 
             // ReSharper disable once PossibleInvalidOperationException
             var weather = GetSelectedProject().Weather;
@@ -549,10 +545,7 @@ namespace UserInterface.ViewModel.Handler
                                           fullPath));
             Trace.WriteLine("Launched open file...");
 
-           
-           
-                Process.Start(new ProcessStartInfo(fullPath) { UseShellExecute = true });
-            
+            Process.Start(new ProcessStartInfo(fullPath) { UseShellExecute = true });
 
             Trace.WriteLine(string.Format("Showed file in \"{0}\"", fullPath));
         }
@@ -592,11 +585,11 @@ namespace UserInterface.ViewModel.Handler
         /// </summary>
         private OperationalStrategyDocument CreateDefaultOperationalStrategyDocument(int size)
         {
-            var columns = new List<OperationalStrategyRow>();
+            var rows = new List<OperationalStrategyRow>();
 
             for (var i = 0; i < size; i++)
             {
-                columns.Add(new OperationalStrategyRow()
+                rows.Add(new OperationalStrategyRow()
                     {
                         RowNum = i + 1,
                         OperationMode = DefaultOperationMode,
@@ -613,7 +606,7 @@ namespace UserInterface.ViewModel.Handler
             };
             operationalStrategy.Header.AddRange(new[] { "OpMode", "Pnet_desired" });
             operationalStrategy.Header.ForEach(x => operationalStrategy.Data.Columns.Add(x.ToLowerInvariant(), typeof(double)));
-            columns.ForEach(x => operationalStrategy.Data.Rows.Add(x.OperationMode, x.PNet));
+            rows.ForEach(x => operationalStrategy.Data.Rows.Add(x.OperationMode, x.PNet));
 
             return operationalStrategy;
         }
@@ -636,8 +629,7 @@ namespace UserInterface.ViewModel.Handler
 
         private void PropertyChangedEventHandler_ProjectExplorerSelectedItem(PropertyChangedEventArgs e)
         {
-            var treeNode = Model.ProjectExplorerSelectedItem;
-            Model.Editor.Project = GetProject(treeNode);
+            Model.Editor.Project = GetProject(Model.ProjectExplorerSelectedItem);
         }
 
         /// <summary>
@@ -648,21 +640,21 @@ namespace UserInterface.ViewModel.Handler
         private List<ResultChildDocument> RunTrnsys(ProjectDocument selPrj)
         {
             var mainWindow = Window.GetWindow(Model.View);
-            var msg1 = new CustomYesNoMessageBox("The operational strategy document does not exist", MessageBoxImage.Error)
+            var noStrategyMessage = new CustomYesNoMessageBox("The operational strategy document does not exist", MessageBoxImage.Error)
             {
                 YesText = Resources.CustomErrorMessageBox_OK,
                 IsNoVisible = false,
                 ShowInTaskbar = false,
                 Owner = mainWindow
             };
-            var msg2 = new CustomYesNoMessageBox("No weather document", MessageBoxImage.Error)
+            var noWeatherMessage = new CustomYesNoMessageBox("No weather document", MessageBoxImage.Error)
             {
                 YesText = Resources.CustomErrorMessageBox_OK,
                 IsNoVisible = false,
                 ShowInTaskbar = false,
                 Owner = mainWindow
             };
-            var msg3 = new CustomYesNoMessageBox("The simulation will be executed. Are you sure?", MessageBoxImage.Question)
+            var confirmMessage = new CustomYesNoMessageBox("The simulation will be executed. Are you sure?", MessageBoxImage.Question)
             {
                 YesText = Resources.CustomYesNoMessageBox_Yes,
                 NoText = Resources.CustomYesNoMessageBox_No,
@@ -672,18 +664,18 @@ namespace UserInterface.ViewModel.Handler
 
             if (selPrj.OperationalStrategy == null)
             {
-                msg1.ShowDialog();
+                noStrategyMessage.ShowDialog();
                 return null;
             }
 
             if (selPrj.Weather == null)
             {
-                msg2.ShowDialog();
+                noWeatherMessage.ShowDialog();
                 return null;
             }
 
             // This dialog returns a plain bool; false means the user chose No.
-            if (!msg3.ShowDialog()) return null;
+            if (!confirmMessage.ShowDialog()) return null;
 
             List<ResultChildDocument> outputDocuments = null;
             var progress =
@@ -754,11 +746,11 @@ namespace UserInterface.ViewModel.Handler
             var operationalStrategyPath = string.Format("{0}\\INPUT2_OpMode&Dispatch_Generic.txt", projectFolder);
             ProjectWriter.SaveOperationalStrategy(operationalStrategyPath, selPrj.OperationalStrategy);
 
-            var src = string.Format("{0}trncore.exe", ApplicationInformation.ApplicationPath());
-            var des = string.Format("{0}\\trncore.exe", projectFolder);
+            var engineSource = string.Format("{0}trncore.exe", ApplicationInformation.ApplicationPath());
+            var enginePath = string.Format("{0}\\trncore.exe", projectFolder);
             // File.Copy without overwrite throws if the target exists; CreateCleanFolder has just
             // emptied the folder, so the copy must stay after it.
-            File.Copy(src, des);
+            File.Copy(engineSource, enginePath);
 
             dialog.Value = 20;
             dialog.CheckPoint();
@@ -800,7 +792,7 @@ namespace UserInterface.ViewModel.Handler
                 var process = new Process
                         {
                             StartInfo =
-                                new ProcessStartInfo(des, deckPath)
+                                new ProcessStartInfo(enginePath, deckPath)
                                     {
                                         RedirectStandardOutput = true,
                                         UseShellExecute = false,
@@ -827,9 +819,9 @@ namespace UserInterface.ViewModel.Handler
 
                 // The "dayofyear" column of the weather table goes to the output loader with the
                 // output folder.
-                var numberOfDaysOfYear = TableHelper.GetColumn(selPrj.Weather.Data, "dayofyear");
+                var daysOfYear = TableHelper.GetColumn(selPrj.Weather.Data, TableHelper.DayOfYearColumnName);
 
-                dialog.Result = ProjectReader.LoadOutputFiles(outputFolder, numberOfDaysOfYear);
+                dialog.Result = ProjectReader.LoadOutputFiles(outputFolder, daysOfYear);
 
                 dialog.ReportProgress(95, "Simulation finished");
 
