@@ -37,8 +37,8 @@ namespace TrnsysParser
         }
 
         /// <summary>
-        /// Looks two lines back from the cursor without moving it. The name suggests one line, but
-        /// the code reads Index - 1.
+        /// Reads the line before the current one without moving the cursor; BackLine reads the
+        /// same line and moves there.
         /// </summary>
         public string LookBackLine()
         {

@@ -105,27 +105,27 @@ namespace TrnsysParser
         {
             return new Dictionary<string, Type>
             {
-                { "VERSION", (typeof(VersionStatement))},
-                { "SIMULATION", (typeof(SimulationStatement))},
-                { "TOLERANCES", (typeof(TolerancesStatement))},
-                { "LIMITS", (typeof(LimitsStatement))},
-                { "NAN_CHECK", (typeof(NanCheckStatement))},
-                { "OVERWRITE_CHECK", (typeof(OverwriteCheckStatement))},
-                { "TIME_REPORT", (typeof(TimeReportStatement))},
-                { "CONSTANTS", (typeof(ConstantStatement))},
-                { "EQUATIONS", (typeof(EquationsStatement))}, 
-                { "ACCELERATE", (typeof(AccelerateStatement))},
-                { "LOOP", (typeof(LoopStatement))},
-                { "DFQ", (typeof(DfqStatement))},
-                { "NOCHECK", (typeof(NoCheckStatement))},
-                { "UNIT", (typeof(UnitStatement))},
-                { "ASSIGN", (typeof(AssignStatement))},
-                { "WIDTH", (typeof(WidthStatement))},
-                { "LIST", (typeof(ListStatement))},
-                { "MAP", (typeof(MapStatement))},
-                { "SOLVER", (typeof(SolverStatement))},
-                { "EQSOLVER", (typeof(EqSolverStatement))},
-                { "END", (typeof(EndStatement))}
+                { "VERSION", typeof(VersionStatement)},
+                { "SIMULATION", typeof(SimulationStatement)},
+                { "TOLERANCES", typeof(TolerancesStatement)},
+                { "LIMITS", typeof(LimitsStatement)},
+                { "NAN_CHECK", typeof(NanCheckStatement)},
+                { "OVERWRITE_CHECK", typeof(OverwriteCheckStatement)},
+                { "TIME_REPORT", typeof(TimeReportStatement)},
+                { "CONSTANTS", typeof(ConstantStatement)},
+                { "EQUATIONS", typeof(EquationsStatement)}, 
+                { "ACCELERATE", typeof(AccelerateStatement)},
+                { "LOOP", typeof(LoopStatement)},
+                { "DFQ", typeof(DfqStatement)},
+                { "NOCHECK", typeof(NoCheckStatement)},
+                { "UNIT", typeof(UnitStatement)},
+                { "ASSIGN", typeof(AssignStatement)},
+                { "WIDTH", typeof(WidthStatement)},
+                { "LIST", typeof(ListStatement)},
+                { "MAP", typeof(MapStatement)},
+                { "SOLVER", typeof(SolverStatement)},
+                { "EQSOLVER", typeof(EqSolverStatement)},
+                { "END", typeof(EndStatement)}
             };
         }
 
@@ -155,7 +155,7 @@ namespace TrnsysParser
             // leading spaces matches no keyword and becomes a generic statement. The loop stops
             // only when the next line reads "EOF".
             string line = text.LookNextLine().ToUpper(); // no trim();
-            while(line!="EOF")
+            while(line!=StreamText.EndOfFile)
             {
                 Statement statement;
                 // The first key that the line starts with is taken. With no match, the default

@@ -25,8 +25,7 @@ namespace TrnsysParser.Statements
 
         public override string ToString()
         {
-            int method = (int) Method;
-            return string.Format("DFQ {0}", method.ToString(Converter.NumberFormatDev));
+            return string.Format("DFQ {0}", ((int) Method).ToString(Converter.NumberFormatDev));
         }
     }
 }

@@ -6,9 +6,9 @@ namespace TrnsysParser.Statements
         {
             // Expects the keyword followed by an integer. If the second token is missing, indexing
             // throws.
-            var tokens = Statement.SplitBySep(text.NextLine());
+            var tokens = SplitBySep(text.NextLine());
 
-            MethodSolver = Statement.ParseInt(tokens[1]);
+            MethodSolver = ParseInt(tokens[1]);
         }
 
         public int MethodSolver { get; set; }

@@ -32,7 +32,7 @@ namespace TrnsysParser.Statements
                 return string.Format("SOLVER 0 {0} {1}", RfMin.ToString(Converter.NumberFormatDev),
                     RfMax.ToString(Converter.NumberFormatDev));
             else
-                return string.Format("SOLVER 1");
+                return "SOLVER 1";
         }
     }
 }

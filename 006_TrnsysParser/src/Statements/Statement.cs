@@ -92,14 +92,14 @@ namespace TrnsysParser.Statements
 
         private static string RemoveExclamation(string result)
         {
-            string result1 = result.Trim();
+            string trimmed = result.Trim();
 
-            if (result1.StartsWith("!"))
+            if (trimmed.StartsWith("!"))
             {
-                return RemoveExclamation(result1.Substring(1));
+                return RemoveExclamation(trimmed.Substring(1));
             }
 
-            return result1;
+            return trimmed;
         }
     }
-};
+}

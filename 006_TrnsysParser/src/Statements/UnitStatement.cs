@@ -27,9 +27,9 @@ namespace TrnsysParser.Statements
         /// </summary>
         public UnitStatement(StreamText text)
         {
-            Inputs = new List<UnitStatement.TextCommentTuple>();
-            Parameters = new List<UnitStatement.TextCommentTuple>();
-            InitialValues = new List<UnitStatement.LineTextTuple>();
+            Inputs = new List<TextCommentTuple>();
+            Parameters = new List<TextCommentTuple>();
+            InitialValues = new List<LineTextTuple>();
             Labels = new List<string>();
 
             Load(text);
@@ -187,22 +187,22 @@ namespace TrnsysParser.Statements
         {
             // Checks the next line without consuming it, so the first unknown keyword is left for
             // the caller.
-            var spliter = RegisterLoaders(text);
+            var loaders = RegisterLoaders(text);
 
-            KeyValuePair<string, Action> spliterValue;
+            KeyValuePair<string, Action> loader;
             do
             {
                 var sections = SplitBySep(text.LookNextLine());
 
                 // The line's first token must exactly match a block keyword, case-sensitive. An
                 // empty line yields no token, so sections[0] throws.
-                spliterValue = spliter.FirstOrDefault(x => x.Key == sections[0]);
+                loader = loaders.FirstOrDefault(x => x.Key == sections[0]);
 
-                if (spliterValue.Key != null)
+                if (loader.Key != null)
                 {
-                    spliterValue.Value();
+                    loader.Value();
                 }
-            } while (spliterValue.Key != null);
+            } while (loader.Key != null);
         }
 
         private Dictionary<string, Action> RegisterLoaders(StreamText text)
@@ -232,7 +232,7 @@ namespace TrnsysParser.Statements
                     sequence = 0;
                 }
                 if (sequence == 0)
-                    item += string.Format("{0}", initValue.Text);
+                    item += initValue.Text;
                 else
                     item += string.Format(" {0}", initValue.Text);
                 sequence++;
